@@ -1,0 +1,4 @@
+using UnityEngine;
+
+public class Buff_AddCoin : Buff_AddInt {
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No members; holds no logic.
+/// </summary>
+public class FindSlideBlock
+{
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class PopupPosition : MonoBehaviour {
+
+
+	/// <summary>
+	/// Registers this transform as the parent that in-stage popups attach to.
+	/// </summary>
+	void Awake () {
+
+		InstanceAvatar.Add<PopupPosition>(this);
+	}
+
+	void Destroy()
+	{
+		InstanceAvatar.Remove<PopupPosition>();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no behavior of its own to StageItem_StartPowerUp.
+/// </summary>
+public class StageItem_ChangeBlock : StageItem_StartPowerUp 
+{
+}
