@@ -117,7 +117,7 @@ public class Achievement {
 		IsRewardComplete = true;
 		_isChanged = false;
 		if (0 > Repeat || (++_achieveCount < Repeat)) {
-			Progress = 0;
+			_currProgress = 0;
 			IsRewardComplete = false;
 		}
 	}

@@ -750,7 +750,7 @@ public class Block : MonoBehaviour {
 				InstanceAvatar.Get<StageManager>().GameScore = workScore;
 				
 			
-				if(Static.STAGE_TYPE.ADVENTURE == Singleton<GameInfo>.Instance.StageType) {
+				if(eStageType.STORY == Singleton<GameInfo>.Instance.StageType) {
 					
 
 					// Achievement checks stop at the first one that returns true for this index,
@@ -832,7 +832,7 @@ public class Block : MonoBehaviour {
 	public void OnDeath() {
 		if(hasAttribute(eAttribute.TransferDamage)) {
 			// TransferDamage passes damage to the layer directly below this block.
-			InstanceAvatar.Get<BlockManager>().TransferDamage(Layer - 1, X, Y, this);
+			InstanceAvatar.Get<BlockManager>().TransferDamage(Layer - 1, X, Y, this, eDamageType.Normal, 1);
 		}
 		
 		// A block with bomb components hands death to them instead of being destroyed here.
@@ -882,7 +882,7 @@ public class Block : MonoBehaviour {
 	/// <summary>
 	/// Every animation first snaps the block back to its grid position and zeroes the group offset.
 	/// </summary>
-	public void SetAni(string aniName, MonoBehaviour callBackTarget, string callBackFuncName, params object[] objects)
+	public void SetAni(string aniName, MonoBehaviour callBackTarget = null, string callBackFuncName = "", params object[] objects)
 	{
 		if(hasState(eState.RESERVE))
 			return;
@@ -939,7 +939,7 @@ public class Block : MonoBehaviour {
 	}
 	
 	// 블럭 밝게
-	public void Focus(bool[] show) {
+	public void Focus(params bool[] show) {
 		GetComponentGroup().Focus(show);
 	}
 	

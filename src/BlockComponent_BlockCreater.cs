@@ -43,7 +43,7 @@ public class BlockComponent_BlockCreater : BlockComponent_SlotEvent
 	{
 		base.Init();
 
-		if(eGameWork.NONE == InstanceAvatar.Get<StageManager>()._playWork)
+		if(ePlayWork.Tool != InstanceAvatar.Get<StageManager>()._playWork)
 		{
 			if(true == _isMoveLimitLayer)
 			{

@@ -78,7 +78,7 @@ public class BlockComponent_RandomStartBlock : BlockComponent
         }
 
         blockMgr.DeleteBlock(myBlock.X, myBlock.Y, myBlock.Layer);
-        blockMgr.CreateBlock(myBlock.X, myBlock.Y, newBlock);
+        blockMgr.CreateBlock(myBlock.X, myBlock.Y, newBlock, true);
     }
 
     protected bool IsMatchHorizon(BlockManager blockMgr, int x, int y, int blockType)

@@ -9,6 +9,10 @@ public class BuffManager : MonoBehaviour
 {
     static private BuffManager _instance = null;
 
+    // Buff ids the stage clear reads by name.
+    public const int PLUS_COIN_90002 = 90002;
+    public const int PLUS_SCORE_90003 = 90003;
+
     protected Dictionary<int, BaseBuff> _activeBuffLIST = new Dictionary<int, BaseBuff>();
     protected List<GameObject> _buffDirectionLIST = new List<GameObject>();
 

@@ -5,7 +5,7 @@ public class CreateNewEmptyBlock : MonoBehaviour {
 	protected static CreateNewEmptyBlock _inst = null;
 	protected int _missionBlockTerm; // 몇번째 생성에서 미션 블럭이 생성 가능한지 기록할 변수.
 	/// <summary>
-	/// Counts are raised only during BLOCK_INPUT; a target with count 0 can be spawned as a mission
+	/// Counts are raised only in play (STAGE); a target with count 0 can be spawned as a mission
 	/// block.
 	/// </summary>
 	protected Dictionary<string, int> _missionTargets = new Dictionary<string, int>(); // first block 이 key 값. value 0 이면 생성 가능.
@@ -27,7 +27,7 @@ public class CreateNewEmptyBlock : MonoBehaviour {
 	}
 
 	public void AddMissionTargets(string target, int count) {
-		if(InstanceAvatar.Get<StageManager>()._playWork != StageManager.ePlayWork.BLOCK_INPUT)
+		if(InstanceAvatar.Get<StageManager>()._playWork != ePlayWork.STAGE)
 			return;
 
 		if(_missionTargets.ContainsKey(target))

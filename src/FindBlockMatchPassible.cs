@@ -361,7 +361,7 @@ public class FindBlockMatchPassible : MonoBehaviour
     /// Both cells are cleared first so neither SetBlock overwrites a block still registered at the
     /// other cell. B's position is saved before the first SetBlock changes it.
     /// </summary>
-    protected void Swap(Block A, Block B, int layer = Static._targetLayer) {
+    protected void Swap(Block A, Block B, int layer = 1) {
         _blockMgr.SetBlock(A.X, A.Y, null, layer, true);
         _blockMgr.SetBlock(B.X, B.Y, null, layer, true);
 

@@ -44,7 +44,7 @@ public class Help
 		INITSCALE
 	}	
 
-	public static void	SetParent( Transform child, Transform parent, eSetAttachType attachType )
+	public static void	SetParent( Transform child, Transform parent, eSetAttachType attachType = eSetAttachType.RESTORE )
 	{
 		switch( attachType )
 		{

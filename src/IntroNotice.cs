@@ -13,7 +13,7 @@ public class IntroNotice : Intro
 
 	protected void RecvNotice()
 	{
-		SlWebNotice.Inst.RequestNoticeList(RespNoticeList);
+		if(Singleton<NetConfig>.Instance.IsOnline) SlWebNotice.Inst.RequestNoticeList(RespNoticeList); else Next();
 	}
 
 	protected void RespNoticeList(string json)

@@ -18,9 +18,9 @@ public class IntroSetup : LoadInfo {
 		GamePrefManager.Create();
 		WindowManager.Create();
 		MonoSingleton<WindowManager>.Instance.callbackPause = ExecuteGameExit;
-		// The map mode from the inspector applies only while the mode is still TEST, so another
+		// The map mode from the inspector applies only while the mode is still None, so another
 		// mode set earlier is kept.
-		if(Singleton<GameInfo>.Instance.MapWork == ePlayWork.TEST)
+		if(Singleton<GameInfo>.Instance.MapWork == eMapWork.None)
 			Singleton<GameInfo>.Instance.MapWork = _mapWork;
 		Singleton<GameInfo>.Instance.PlayWork = _playWork;
 		Singleton<GameInfo>.Instance.IsGameSave = true;

@@ -57,7 +57,7 @@ public class ItemBuyManager
 					respPayload resp = JsonUtility.FromJson<respPayload>(recv);
 					if (resp.result != default(CommonErrorCode))
 					{
-						Popup_MessageBox.ShowError(resp.result);
+						Popup_MessageBox.ShowError((int)resp.result);
 						return;
 					}
 
@@ -136,7 +136,7 @@ public class ItemBuyManager
 				respPurchaseItem resp = JsonUtility.FromJson<respPurchaseItem>(recvData);
 				if (resp.result != default(CommonErrorCode))
 				{
-					Popup_MessageBox.ShowError(resp.result);
+					Popup_MessageBox.ShowError((int)resp.result);
 					return;
 				}
 	
@@ -233,7 +233,7 @@ public class ItemBuyManager
 				// 로컬에 저장
 				Singleton<UserInfoManager>.Instance.MyUser.SaveToLocal();
 			}
-			MCSendPacket.Instance.OnSaveGameData();
+			MCSendPacket.Instance.OnSaveGameData(null);
 		}
 	}
 }

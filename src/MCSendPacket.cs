@@ -58,7 +58,7 @@ public class MCSendPacket : MonoBehaviour
 
 		switch( stageType )
 		{				
-		case eStageType.NORMAL:
+		case eStageType.NORMAL: case eStageType.STORY:
 			packet.usePick = use;	
 			Singleton<GameInfo>.Instance.AddStageRetry( stageID );
 			break;

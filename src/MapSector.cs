@@ -293,6 +293,7 @@ public class MapSector : MonoBehaviour
     /// </summary>
     public float FromCenter()
     {
+        if (null == _uiPanelParent) _uiPanelParent = NGUITools.FindInParents<UIPanel>(gameObject);
         float centerSectorY = (_uiPanelParent.worldCorners[0].y + _uiPanelParent.worldCorners[1].y) * 0.5f;
         float diffY = (_widget.worldCorners[0].y + _widget.worldCorners[1].y) * 0.5f;
 

@@ -78,7 +78,7 @@ public class MapTool_Block : TabWindow
 		// Clears the top occupied layer first, then writes the new block into its layer.
 		SetDeleteBlock(x, y);
 
-		var block = InstanceAvatar.Get<BlockManager>().CreateBlock(x, y, _strBlock) as Block;
+		var block = InstanceAvatar.Get<BlockManager>().CreateBlock(x, y, _strBlock, true) as Block;
 		SetBlockData(x, y, _strBlock, block.Layer);
 
 		var sp = InstanceAvatar.Get<MapTool_Info>().GetStage();

@@ -8,10 +8,10 @@ public class PopupPosition : MonoBehaviour {
 	/// </summary>
 	void Awake () {
 
-		InstanceAvatar.Add<PopupPosition>(this);
+		InstanceAvatar.Add(this);
 	}
 
-	void Destroy()
+	void OnDestroy()
 	{
 		InstanceAvatar.Remove<PopupPosition>();
 	}

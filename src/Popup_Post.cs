@@ -162,7 +162,7 @@ public class Popup_Post : BasePopup
 					var myUser = Singleton<UserInfoManager>.Instance.MyUser;
 					var replyMail = Mail.CreateMail(myUser.UserID, myUser.NickName, mail.senderID, eMailType.EPISODE_RESP, string.Empty, mail.itemID, 0, "Episode", Mail.ExpiredTime(), Static._createMailIdenty);
 
-					MCSendPacket.Instance.SendCreateMail(replyMail);
+					MCSendPacket.Instance.SendCreateMail(replyMail, null);
 					break;
 				case eMailType.EPISODE_RESP:
 					if(Singleton<UserInfoManager>.Instance.MyUser.Episode < mail.itemID)

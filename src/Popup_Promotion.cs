@@ -59,14 +59,14 @@ public class Popup_Promotion : BasePopup
 			var response	= JsonUtility.FromJson<respEntryPromotion>(param);
 			if(response.result != eError.NONE)
 			{
-				Popup_MessageBox.ShowError(response.result);
+				Popup_MessageBox.ShowError((int)response.result);
 				return;
 			}
 
 			MonoSingleton<PromotionManager>.Instance.UpdatePromotion(response.promotion);
 
 			SetPromotionState();
-			MCSendPacket.Instance.OnSaveGameData();
+			MCSendPacket.Instance.OnSaveGameData(null);
 		});
 	}
 

@@ -30,7 +30,7 @@ public class Popup_StageStart : BasePopup
 	public GameObject	_goFriendGrade;
 	public GameObject	_goFacebookConnect;
 
-	public virtual void SelectStage(long stageID)
+	public override void SelectStage(long stageID)
 	{
 		_stageID		= stageID;
 		OnWindow();

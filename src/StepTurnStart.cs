@@ -16,7 +16,7 @@ public class StepTurnStart : TurnStep
         var data = stgMgr.SD;
         // Stages without a missing stage data or non time-limit type skip the banner and move on
         // at once.
-        if (data == null || data.GameTimeType != StageXmlData.eGameTimeType.TIMELIMIT)
+        if (data == null || data.GameTimeType != eGameTimeType.TIME)
         {
             GoNext();
             return;

@@ -13,7 +13,7 @@ public class StepTutorial : TurnStep
     {
         base.OnEnter();
 
-        if(Singleton<GameInfo>.Instance.StageType == GameInfo.eStageType.STORY)
+        if(Singleton<GameInfo>.Instance.StageType == eStageType.STORY)
         {
             var tutorial = Popup_Tutorial.GetTutorial(Singleton<GameInfo>.Instance.PlayStageID);
 

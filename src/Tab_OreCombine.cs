@@ -300,7 +300,7 @@ public class Tab_OreCombine : TabWindow
             // 보상 받기 가능한 최대치 이상 넘어서 우편함으로 보냄.
             User user = Singleton<UserInfoManager>.Instance.MyUser;
             Mail mail = Mail.CreateMail(user.UserID, user.NickName, user.UserID, eMailType.ITEM, Help.HashID.ToString(), recv.result, recv.resultCount, SlXmlMgr.Instance.GetUIText(10114), Mail.ExpiredTime(), Static._createMailIdenty);
-            MCSendPacket.Instance.SendCreateMail(mail);
+            MCSendPacket.Instance.SendCreateMail(mail, null);
         }
 
 

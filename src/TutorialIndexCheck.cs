@@ -48,7 +48,7 @@ public class TutorialIndexCheck : MonoBehaviour {
 		if(WindowManager.Instance.IsOpened || !WindowManager.Instance.enableEsc ) {return;}
 
 		//튜토리얼이 끝났는가 검사.
-		if(GameInfo.eScene.Main > Singleton<GameInfo>.Instance.MainSceneMsg) {return;}
+		if(eMainSceneMsg.None > Singleton<GameInfo>.Instance.MainSceneMsg) {return;}
 
 		// Looks up the tutorial that follows the last one the player finished.
 		_tutorialID = Popup_Tutorial.GetMainTutorial(	Singleton<UserInfoManager>.Instance.MyUser.mainTutorial + 1 );

@@ -48,7 +48,7 @@ public class UserStageManager : Singleton<UserStageManager>
             _userStageLIST.Remove(id);
 
             //서버에 스테이지 삭제했다고 보낸다
-            MCSendPacket.Instance.SendDeleteUserStage(id);
+            MCSendPacket.Instance.SendDeleteUserStage(id, null);
         }
     }
 

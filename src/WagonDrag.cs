@@ -127,7 +127,7 @@ public class WagonDrag : MonoBehaviour {
                 block.addState(Block.eState.IGNORE);
                 Production_Wagon_Flower flower = block.GetComponentInChildren<Production_Wagon_Flower>();
                 if ( flower != null ) {
-                    flower.RandomAni();
+                    flower.RandomAni(false);
                 }
             }
         }

@@ -1,0 +1,6 @@
+// Where AdsMgr shows the banner.
+public enum eAdPos
+{
+	Top,
+	Bottom,
+}
