@@ -34,7 +34,7 @@ public class LowerMenus : MonoBehaviour
 	/// </summary>
 	public void OpenStageEdit()
 	{
-		Popup_LoadingScene.Create(_strStageEditSceneName);
+		SceneChanger.Scene(_strStageEditSceneName);
 	}
 	#endregion
 }

@@ -35,6 +35,7 @@ namespace Start
 
 			Engine.Init(root, data, typeof(Static).Assembly);
 			Console.WriteLine("checkout " + root + ", data " + Path.GetFullPath(data));
+			GameServerStandIn server = StartServerIfOnline(root);
 			if (Engine.HasScene("Intro")) Engine.LoadScene("Intro");
 			else Console.WriteLine("No scene builder is registered for \"Intro\"; running an empty loop.");
 			Engine.Run(30);
@@ -53,7 +54,22 @@ namespace Start
 				if (!Engine.QuitRequested) Engine.Run(SettleFrames);
 			}
 			Console.WriteLine(Engine.QuitRequested ? "The game quit." : "Bye.");
+			if (server != null) server.Stop();
 			return 0;
+		}
+
+		// The online mode (isonline true in xml_IntroSetup) talks to the game's web server: its stand-in is started on
+		// the loopback address and port that the setup's active server row names.
+		static GameServerStandIn StartServerIfOnline(string root)
+		{
+			XmlBaseDoc setup = new XmlBaseDoc();
+			setup.LoadXmlFromText(File.ReadAllText(Path.Combine(root, "Assets/Resources/Xml/xml_IntroSetup.xml")));
+			if (!bool.TryParse(setup.GetString("isonline", "Data"), out bool online) || !online) return null;
+			Uri url = new Uri(setup.GetString(setup.GetString("active server url node name", "Data"), "Data"));
+			GameServerStandIn server = new GameServerStandIn();
+			server.Start(url.Port);
+			Console.WriteLine("online mode: the server stand-in answers on " + server.Url);
+			return server;
 		}
 
 		static string FindCheckoutRoot()

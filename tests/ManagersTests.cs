@@ -5,9 +5,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Adventurers, ores, achievements and refill timers, driven through the game's own calls (the managers,
-/// MCSendPacket to the offline server, the UI components where they need no prefab). Tables: the files
-/// under Assets/06. Xml, with a small Item and StringData table of the test's own.
+/// Adventurers, ores, achievements, refill timers, the lucky slot, the patch step and the managers' part of
+/// the save, driven through the game's own calls (the managers, MCSendPacket to the offline server, the UI
+/// components where they need no prefab). Tables: the files under Assets/06. Xml, with a small Item and
+/// StringData table of the test's own.
 /// </summary>
 public class ManagersTests : IDisposable
 {
@@ -40,7 +41,7 @@ public class ManagersTests : IDisposable
 		GameHost.Start();
 		foreach (Type t in new[] { typeof(XmlManager), typeof(StringData), typeof(GameInfo), typeof(UserInfoManager),
 			typeof(AdventurerManager), typeof(AdventurerCollectionManager), typeof(OreManager), typeof(AchievementManager),
-			typeof(MCFakeServer), typeof(MCFakeData) })
+			typeof(MCFakeServer), typeof(MCFakeData), typeof(ResourceLoader), typeof(NetConfig) })
 			ResetSingleton(t);
 
 		foreach (string file in Directory.GetFiles(Path.Combine(GameHost.CheckoutRoot, "Assets", "06. Xml"), "*.xml"))
@@ -51,10 +52,16 @@ public class ManagersTests : IDisposable
 		// effect sounds off (the player's option): the tests load no sound clips
 		new GameObject("SoundManager").AddComponent<SoundManager>();
 		Singleton<GamePrefManager>.Instance.OnOffEffectSound = false;
+
+		// the player first, as IntroLogin makes it before any manager is used
+		Assert.NotNull(Info.MyUser);
 	}
 
 	public void Dispose()
 	{
+		// the loaded bundles stay with this test
+		ResetSingleton(typeof(ResourceLoader));
+		ResetSingleton(typeof(NetConfig));
 		try { Directory.Delete(GameHost.DataPath, true); } catch (IOException) { }
 	}
 
@@ -74,6 +81,25 @@ public class ManagersTests : IDisposable
 				return;
 			}
 		}
+	}
+
+	/// <summary>The patch step as the intro runs it (IntroSetup's settings, then IntroPatch enabling PatchLoadScene).</summary>
+	static PatchLoadScene RunPatch(MainIntroScene main)
+	{
+		Singleton<NetConfig>.Instance.IsOnlineFile = true;
+		NetConfig.patchUrl = "Patch/";
+		NetConfig.ApprochFolder = string.Empty;
+		Singleton<ResourceLoader>.Instance.IsLoadAssetBundle = true;
+
+		PatchLoadScene patch = new GameObject("PatchLoadScene").AddComponent<PatchLoadScene>();
+		patch.enabled = false;
+		Engine.Run(2);
+		Assert.False(patch.IsPatchComplete);
+
+		if (main != null) InstanceAvatar.Get<MainIntroScene>().OnProgress();
+		InstanceAvatar.Get<PatchLoadScene>().enabled = true;
+		for (int i = 0; i < 300 && !patch.IsPatchComplete; ++i) Engine.Frame();
+		return patch;
 	}
 
 	static UserInfoManager Info { get { return Singleton<UserInfoManager>.Instance; } }
@@ -180,6 +206,7 @@ public class ManagersTests : IDisposable
 		AdventurerManager.Instance.FromJson(saved);
 		Assert.Equal(3, AdventurerManager.Instance.AdventurerCount);
 		Assert.Equal(1002, AdventurerManager.Instance.GoneAdventurers[1].ID);
+		Assert.Equal(eAdventureState.DO, AdventurerManager.Instance.GetAdventurer(1002).State);
 	}
 
 	[Fact]
@@ -257,7 +284,17 @@ public class ManagersTests : IDisposable
 		OreManager.Instance.FromJson(string.Empty);
 		Assert.Equal(1, OreManager.Instance.GetOre(oreName)._level);
 		OreManager.Instance.FromJson(saved);
+		OreManager.Instance.AddScientist();
+		OreManager.Instance.SetResearchScientist(eOreName.NONE, (eOreName)2);
+		OreManager.Instance.GetOre((eOreName)2)._state = eOreResearchState.RESEARCH;
+		saved = OreManager.Instance.ToJson();
+		OreManager.Instance.FromJson(string.Empty);
+		Assert.Equal(1, OreManager.Instance.ScientistCount);
+		OreManager.Instance.FromJson(saved);
 		Assert.Equal(2, OreManager.Instance.GetOre(oreName)._level);
+		Assert.Equal(2, OreManager.Instance.ScientistCount);
+		Assert.Equal(1, OreManager.Instance.ResearchingCount);
+		Assert.Equal(eOreResearchState.RESEARCH, OreManager.Instance.GetOre((eOreName)2).State);
 		Assert.Equal(1100003, OreManager.Instance.GetMarkedCombine(1100001, 1100002));
 	}
 
@@ -353,5 +390,85 @@ public class ManagersTests : IDisposable
 		SlotMechineTimer.Instance.TargetDT = DateTime.UtcNow.AddSeconds(-1);
 		Engine.Run(1);
 		Assert.Equal(3, Info.SlotMechine);
+	}
+
+	[Fact]
+	public void PatchStepLoadsTheBundlesOnceEnabled()
+	{
+		MainIntroScene main = new GameObject("MainIntroScene").AddComponent<MainIntroScene>();
+		main._goProgress = new GameObject("Progress");
+		main._goBackground = new GameObject("Title");
+		main._uiSliderProgress = new GameObject("Slider").AddComponent<UISlider>();
+
+		PatchLoadScene patch = RunPatch(main);
+
+		Assert.True(patch.IsPatchComplete);
+		Assert.True(main._goProgress.activeSelf);
+		Assert.Equal(1f, main._uiSliderProgress.value);
+		Assert.NotNull(Singleton<ResourceLoader>.Instance.GetAsset<TextAsset>("06. Xml/SlotMechine", false));
+
+		main.OnBackground();
+		Assert.False(main._goProgress.activeSelf);
+		Assert.True(main._goBackground.activeSelf);
+	}
+
+	[Fact]
+	public void LuckySlotSpinUsesAPlayThenGems()
+	{
+		RunPatch(null);
+		// only a miss to draw: no reward popup
+		AddTable("SlotMechineReward", "<Table><Row ID='1' ItemID='10000000' Count='0' Rate='1'/></Table>", new XmlBaseDoc());
+		Info.MyUser.slotMechine = 1;
+		Info.MyUser.SetItem(1000002, 20);
+
+		GameObject icon = new GameObject("Icon");
+		icon.AddComponent<SlotMechineIcon>()._uiSpriteIcon = icon.AddComponent<UISprite>();
+		SlotMechine slot = new GameObject("Slot").AddComponent<SlotMechine>();
+		slot._goSlotIcon = icon;
+		slot._slotParents = new[] { new GameObject("Line1").transform, new GameObject("Line2").transform, new GameObject("Line3").transform };
+		Popup_SlotMechine popup = new GameObject("LuckySlot").AddComponent<Popup_SlotMechine>();
+		popup._slotMechine = slot;
+		popup.OnWindow();
+		Assert.Equal(3, slot.lineCount);
+
+		popup.StartSlot();
+		Assert.Equal(0, Info.SlotMechine);
+		// the popup stays while the reels turn
+		popup.OnClose();
+		Assert.True(popup.gameObject.activeSelf);
+		Engine.Run(400);
+
+		// no play left: a spin costs the table's DiaCost in gems
+		popup.StartSlot();
+		Assert.Equal(20 - 5, Info.Cash);
+		Assert.Equal(0, Info.SlotMechine);
+	}
+
+	[Fact]
+	public void ManagersAreKeptInThePlayersSave()
+	{
+		Adventurer adventurer = new Adventurer();
+		adventurer.ID = 1001;
+		AdventurerManager.Instance.AddAdventurer(adventurer);
+		AdventurerManager.Instance.EquipAdventurer = 1001;
+		AdventurerCollectionManager.Instance.SetCollectionReward(1, true);
+		OreManager.Instance.AddScientist();
+		Singleton<AchievementManager>.Instance.AchievementCount(32001, 1, 0);
+		Singleton<AchievementManager>.Instance.AchieveUpload();
+		Info.MyUser.SaveToLocal(string.Empty);
+
+		foreach (Type t in new[] { typeof(AdventurerManager), typeof(AdventurerCollectionManager), typeof(OreManager), typeof(AchievementManager) })
+			ResetSingleton(t);
+		Assert.Equal(0, AdventurerManager.Instance.AdventurerCount);
+
+		// loaded back as IntroLogin does
+		GameSave save = Info.MyUser.FromSave(Info.MyUser.LoadFromLocal());
+		Info.MyUser.AnalisysPrivateData(save.privateData);
+
+		Assert.Equal(1001, AdventurerManager.Instance.EquipAdventurer);
+		Assert.Equal(eAdventureState.EQUIP, AdventurerManager.Instance.GetAdventurer(1001).State);
+		Assert.True(AdventurerCollectionManager.Instance.IsReceivedReward(1));
+		Assert.Equal(2, OreManager.Instance.ScientistCount);
+		Assert.True(Singleton<AchievementManager>.Instance.GetAchievement(32001).IsComplete);
 	}
 }
