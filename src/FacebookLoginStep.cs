@@ -16,6 +16,7 @@ public class FacebookLoginStep
                 // valid; in all other cases it reports false.
                 Login(0, delegate(object[] recv)
                 {
+                    if (!(bool)recv[0]) { callback(false); return; }
                     MCFacebook.Instance.LoginSuccess();
 
                     long indicatorhash = Help.HashID;

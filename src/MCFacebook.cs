@@ -90,7 +90,11 @@ public class MCFacebook : MonoSingleton<MCFacebook>
 			for(int i = 0; i < count; i++)
 			{
 				Singleton<UserInfoManager>.Instance.AddFBUser(friends[i].id, friends[i].name, friends[i].pictureUrl);
+				AddGameUser(friends[i].id);
 			}
+			// the friends' places on the map (last cleared stages), once the list is complete
+			if(count < limit)
+				Singleton<FriendEpisode>.Instance.Update();
 			callback(count);
 			if(count < limit)
 				ResultCallback(friends != null);
@@ -111,7 +115,10 @@ public class MCFacebook : MonoSingleton<MCFacebook>
 		FacebookSdk.Invite(_inviteMessage, (sent) => RenviliaLog.Log("Facebook invite " + sent));
 	}
 
-	// The sign-in stand-in's test account has the other local test players (MCFakeData) as friends.
+	// The sign-in stand-in's test account has the other local test players (MCFakeData) as friends,
+	// each with the stand-in's placeholder picture.
+	public const string TestFriendPhotoUrl = "stubs/Services/Facebook/friend_photo.png";
+
 	protected void SetTestFriends()
 	{
 		FacebookSdk.Friends.Clear();
@@ -119,7 +126,32 @@ public class MCFacebook : MonoSingleton<MCFacebook>
 		{
 			string id = user.BaseData.facebookId;
 			if(!string.IsNullOrEmpty(id) && id != FacebookSdk.TestAccount.id)
-				FacebookSdk.Friends.Add(new FacebookUser(id, user.NickName));
+				FacebookSdk.Friends.Add(new FacebookUser(id, user.NickName, TestFriendPhotoUrl));
 		}
+	}
+
+	// The game's record of a Facebook friend (offline: the local test player with that id; online: the server's account) joins the
+	// known users, as the friend list and the map need it.
+	protected void AddGameUser(string facebookId)
+	{
+		if(Singleton<NetConfig>.Instance.IsOnline)
+		{
+			// online: the friend's account on the game server, found by the Facebook id
+			MCSendPacket.Instance.SendFindUser(new string[] { facebookId }, (o) =>
+			{
+				respFindUser resp = o as respFindUser;
+				for(int i = 0; resp != null && resp.datas != null && i < resp.datas.Length; i++)
+				{
+					User friend = new User();
+					friend.Init(false);
+					friend.AnalisysBaseData(resp.datas[i]);
+					Singleton<UserInfoManager>.Instance.AddUser(friend);
+				}
+			});
+			return;
+		}
+		User user = MCFakeData.Instance.allUserLIST.Find(u => u.BaseData.facebookId == facebookId);
+		if(user != null)
+			Singleton<UserInfoManager>.Instance.AddUser(user);
 	}
 }

@@ -28,6 +28,8 @@ public class MCFakeData : Singleton<MCFakeData>
 
 	public MCFakeData()
 	{
+		// registered first: the mails below reach the player through UserInfoManager, which makes this data
+		_instance = this;
 		StringData stringData = Singleton<StringData>.Instance;
 
 		_myUser = new LocalTestUser();
@@ -51,7 +53,7 @@ public class MCFakeData : Singleton<MCFakeData>
 			user.NickName = _fakeNicks[n];
 			user.BaseData.facebookId = "fb" + user.UserID;
 			user.LastStage = _fakeLastStages[n];
-			user.MaxStageSlot = stringData.GetInt("StartUserStageSlot");
+			user.MaxStageSlot = Mathf.Max(stringData.GetInt("StartUserStageSlot"), _fakeStageSources[n].Length);
 			// cleared every stage before the last one, with a score that grows per stage and per player
 			for(int s = 1; s < user.LastStage; ++s)
 			{
@@ -74,6 +76,37 @@ public class MCFakeData : Singleton<MCFakeData>
 			}
 
 			allUserLIST.Add(user);
+		}
+
+		MailTestMails(Singleton<UserInfoManager>.Instance.MyUser);
+	}
+
+	/// <summary>
+	/// The local player's mailbox on a first start (the save keeps what is left of it): the other players'
+	/// gifts and episode mails (help asked for and help given with episode 2), an operator's gift, and a gift
+	/// that has expired. Ids and times are fixed, so a mail taken once does not come back and runs repeat.
+	/// </summary>
+	protected void MailTestMails(User me)
+	{
+		// fixed expiry times (a row of the mail box is named after its mail's), one a day from 2030-01-01; one long past
+		long day = 86400000L;
+		long later = Help.GetRawTimestamp(new System.DateTime(2030, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)) - day;
+		long gone = Help.GetRawTimestamp(new System.DateTime(2020, 1, 1, 0, 0, 0, System.DateTimeKind.Utc));
+		object[][] mails =
+		{
+			new object[] { "FakeUser01", eMailType.ITEM, 1000003, 1, "A pickaxe for you!", later },
+			new object[] { "FakeUser02", eMailType.ITEM, 1000001, 200, "Some coins for the road.", later },
+			new object[] { "FakeUser03", eMailType.EPISODE_REQ, 2, 0, "Episode", later },
+			new object[] { "FakeUser04", eMailType.EPISODE_RESP, 2, 0, "Episode", later },
+			new object[] { "op_event", eMailType.SYSTEM, 1000002, 3, "A gift from the team.", later },
+			new object[] { "FakeUser02", eMailType.ITEM, 1000002, 5, "Gems, if you are quick.", gone },
+		};
+		for(int i = 0; i < mails.Length; ++i)
+		{
+			string sender = (string)mails[i][0];
+			User from = GetUser(sender);
+			me.AddMail(Mail.CreateMail(sender, (null != from) ? from.NickName : "Mine Crush", me.UserID, (eMailType)mails[i][1], "testmail" + (i + 1),
+				(int)mails[i][2], (int)mails[i][3], (string)mails[i][4], (long)mails[i][5] + (i + 1) * day, Static._createMailIdenty));
 		}
 	}
 

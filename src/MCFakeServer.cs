@@ -14,8 +14,8 @@ public class MCFakeServer : Singleton<MCFakeServer>
 {
 	public delegate void ResponseHandlerCallback(object recvData);
 
-	// no eError names the refusal of an achievement reward (not complete or already taken); the
-	// client only tests error != 0
+	// no eError names the refusal of an achievement reward (not complete or already taken) or of
+	// real-money goods offline; the client only tests error != 0
 	protected const int ErrorRefused = -1;
 
 	protected static UserInfoManager UserInfo { get { return Singleton<UserInfoManager>.Instance; } }
@@ -223,7 +223,13 @@ public class MCFakeServer : Singleton<MCFakeServer>
 		XmlBaseDoc goods = Xml("ShopGoods");
 		Recv_BuyShopGoods r = new Recv_BuyShopGoods();
 		r.goodsIndex = p.goodsIndex;
-		if(UserInfo.Coin < goods.GetInt(p.goodsIndex, "NeedCoin"))
+		// real-money goods are given only for a store receipt the web server verifies (online); none reaches
+		// the offline server, so it gives none of them
+		if("0" != goods.GetString(p.goodsIndex, "Inapp"))
+		{
+			r.error = ErrorRefused;
+		}
+		else if(UserInfo.Coin < goods.GetInt(p.goodsIndex, "NeedCoin"))
 		{
 			r.error = (int)eError.NeedMoreCoin;
 		}

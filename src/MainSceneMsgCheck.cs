@@ -4,17 +4,22 @@ using UnityEngine;
 /// The lobby's answer to GameInfo.MainSceneMsg, the messages other scenes leave for it: once the map has
 /// placed the camera (MapSectorManager.AllShowMap off), the player marker walks to the new stage after a
 /// clear, the stage start popup opens for GameInfo.NextStageID, the shop opens, or the review popup asks
-/// for a review (once). Each message is taken off in order of its kind; then this stops.
+/// for a review (once). Each message is taken off in order of its kind. Messages left later on the map
+/// (the stage start reserved before the shop opens) are taken once no window is open or loading, as
+/// TutorialIndexCheck waits.
 /// </summary>
 public class MainSceneMsgCheck : MonoBehaviour
 {
 	public BasePopup _reviewPopup;
+	protected bool _first = true;
 
 	void Update()
 	{
 		MapSectorManager map = MapSectorManager.Instance;
-		if (map == null || map.AllShowMap)
+		WindowManager wm = MonoSingleton<WindowManager>.Instance;
+		if (map == null || map.AllShowMap || (!_first && (wm.IsOpened || !wm.enableEsc)))
 			return;
+		_first = false;
 
 		GameInfo info = Singleton<GameInfo>.Instance;
 		for (eMainSceneMsg msg = info.MainSceneMsg; msg != eMainSceneMsg.None; msg = info.MainSceneMsg)
@@ -40,6 +45,5 @@ public class MainSceneMsgCheck : MonoBehaviour
 			}
 			info.MainSceneMsg = eMainSceneMsg.None;
 		}
-		enabled = false;
 	}
 }

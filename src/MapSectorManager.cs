@@ -370,7 +370,7 @@ public class MapSectorManager : MonoBehaviour
 		}
 		if (null != _fieldAdventurerLIST[pos])
 		{
-			Destroy(_fieldAdventurerLIST[pos]);
+			Destroy(_fieldAdventurerLIST[pos].gameObject);
 		}
 
 		_fieldAdventurerLIST[pos] = fieldAdventurer;

@@ -159,6 +159,7 @@ public class MapTool_BlockSetting : BasePopup
 
 			blockMgr.RemoveActionObject(x, y);
 			stage.RemoveActionObject(x, y);
+			stage.UpdateBlockData();
 
 			return;
 		}
@@ -375,6 +376,7 @@ public class MapTool_BlockSetting : BasePopup
 				blockMgr.CreateBlock(widthIndex, heightIndex, _installAllBlockIndex);
 			}
 		}
+		InstanceAvatar.Get<MapTool_Info>().GetStage().UpdateBlockData();
 	}
 
 	public void SelectBlock(int blockIndex)

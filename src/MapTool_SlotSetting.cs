@@ -362,14 +362,14 @@ public class MapTool_SlotSetting : BasePopup
     protected bool DeleteBlock(int x, int y, int layer, int deleteIndex = 0)
     {
         // SetBlock with null removes the block from the board and returns the block that was
-        // there. The block is removed even when the index check below then returns false.
+        // there. A block of another index than deleteIndex is put back and false is returned.
         Block block = InstanceAvatar.Get<BlockManager>().SetBlock(x, y, null, layer, true);
         if (block != null)
         {
             // deleteIndex 0 means any block. A nonzero value restricts the delete to that block
             // index.
             if ((deleteIndex != 0) && (block.Index != deleteIndex))
-                return false;
+                return null == InstanceAvatar.Get<BlockManager>().SetBlock(x, y, block, layer);
 
             BlockComponent_SlotLink cp = block.GetBlockComponent(Block.eAttribute.SlotLink) as BlockComponent_SlotLink;
             if (cp != null)

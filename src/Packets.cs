@@ -214,7 +214,7 @@ public class Recv_BuyOreInventorySlot
 #region User, user stages, friends
 public class Recv_MyUserInfo
 {
-	public GameSave save;
+	public GameSave save = new GameSave();
 }
 
 public class Packet_StageListInfo

@@ -16,7 +16,7 @@ public class Popup_FriendStageStartPop : Popup_StageStart
 		
 		_stageID = stageID;
 		_uiStageNumber.text = xmlData.Title;
-		_uiLabelUserName.text = UserInfoManager.Instance.GetUser(userStage._userID).NickName;
+		_uiLabelUserName.text = (userStage._userID == UserInfoManager.Instance.MyUser.UserID ? UserInfoManager.Instance.MyUser : UserInfoManager.Instance.GetUser(userStage._userID)).NickName;
 		// Text ID is 101000 plus the first mission's type, so type 3 gives 101003. The stage needs
 		// at least one mission.
 		_uiMissionDesc.text = SlXmlMgr.Instance.GetUIText(101000 + (int)xmlData.StageMissions[0].MissionType);
@@ -75,10 +75,10 @@ public class Popup_FriendStageStartPop : Popup_StageStart
 		
 		if(recvData.error != 0) {
 			eError err = (eError)recvData.error;
-			// Only NeedMoreShovel stops here. Other error codes go on to the updates below.
+			// Every error stops here, with its message.
 			switch(err) {
-			case eError.NeedMoreShovel:
-				Popup_MessageBox popup = Popup_MessageBox.Create(SlXmlMgr.Instance.GetUIText(_needPickaxeMsgID), "UIErrorSnd", "", "Alram");
+			default:
+				Popup_MessageBox popup = Popup_MessageBox.ShowError(recvData.error);
 				return;
 			}
 		}
@@ -103,8 +103,8 @@ public class Popup_FriendStageStartPop : Popup_StageStart
 		AchievementManager.Instance.AchieveUpload();
 		
 		switch(GameInfo.Instance.StageType) {
-		case eStageType.USER:
-			MCSendPacket.Instance.SendUserStagePlay(user.UserID, recvData.stageID, null);
+		case eStageType.FACEBOOK:
+			MCSendPacket.Instance.SendUserStagePlay(recvData.stageUserID, recvData.stageID, null);
 			break;
 		}
 		

@@ -99,9 +99,9 @@ public class Popup_IngameStartPowerUse : BasePopup
         PowerUpLink[] links = _powerUpLinks.ToArray();
         foreach (PowerUpLink iLink in links)
         {
-            // A zero from UsePowerUp means the item could not be spent, so the link is dropped
-            // without its effect.
-            if (0 != Singleton<GameInfo>.Instance.UsePowerUp((int)iLink._itemID))
+            // A power-up not reserved is dropped without its effect; the item is spent when its
+            // effect ends (RemovePowerup).
+            if (Singleton<GameInfo>.Instance.HasPowerUp((int)iLink._itemID))
             {
                 iLink._event.Execute();
             }

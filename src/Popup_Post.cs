@@ -143,7 +143,7 @@ public class Popup_Post : BasePopup
 			
 			switch(mail.mailType)
 			{
-				case eMailType.ITEM:
+				case eMailType.ITEM: case eMailType.SYSTEM:
 					if(_allMailReceive)
 					{
 						ItemReceive.Receive(eLog.Item_Mail, mail.itemID, mail.itemCount);

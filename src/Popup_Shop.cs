@@ -122,7 +122,7 @@ public class Popup_Shop : BasePopup
 
 	protected void ShowGoods(eShopGoods goods)
 	{
-		_nextGoods = goods;
+		_currGoods = _nextGoods = goods;
 		_uiToggleGoods[(int)goods].value = true;
 		
 		for(int i = 0; i < 3; i++)

@@ -64,9 +64,10 @@ public class Popup_StageStart : BasePopup
 
 		//최고점수 정보 획득
 		StageClearInfo stageClearInfo = Singleton<UserInfoManager>.Instance.GetStageClearInfo( _stageID );
+		foreach(UISprite s in _uiScoreSprites) s.gameObject.SetActive(false);
 		if(null != stageClearInfo)
 		{
-			_uiScoreSprites[stageClearInfo.Star].gameObject.SetActive(true);
+			_uiScoreSprites[stageClearInfo.Star-1].gameObject.SetActive(true);
 		}
 
 		Update();

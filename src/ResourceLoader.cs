@@ -280,7 +280,7 @@ public class ResourceLoader : Singleton<ResourceLoader>
 				www.Dispose();
 			}
 
-			Help.SetMethodData("EndProgress", target);
+			if(target != null) Help.SetMethodData("EndProgress", target);
 
 			www = null;
 		}

@@ -193,7 +193,12 @@ public class StageManager : MonoBehaviour
 		GameInfo gameInfo = Singleton<GameInfo>.Instance;
 		StageXmlData sd = null;
 
-		if (false == string.IsNullOrEmpty(gameInfo.PlayStagePath))
+		if (System.IO.File.Exists(gameInfo.PlayStagePath))
+		{
+			// a stage file of the tool's folders (Popup_SelectStage lists them)
+			sd = new StageXmlData(gameInfo.PlayStagePath);
+		}
+		else if (false == string.IsNullOrEmpty(gameInfo.PlayStagePath))
 		{
 			TextAsset asset = Singleton<ResourceLoader>.Instance.GetAsset<TextAsset>(gameInfo.PlayStagePath);
 			if (null != asset)

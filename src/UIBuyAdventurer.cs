@@ -167,7 +167,7 @@ public class UIBuyAdventurer : UIAdventurerBase
     //현재의 상태를 표시합니다.
 	protected void SetState(eState state)
 	{
-        UILabel buyString = _goBuyState.GetComponentInChildren<UILabel>();
+        UILabel buyString = _goBuyState.GetComponentInChildren<UILabel>(true);
 		int msgID = 0;
 
 		switch(state)

@@ -15,7 +15,7 @@ public class UIStageSlotBase : MonoBehaviour
 
     /// <summary>
     /// Binds the slot to a stage. Play is clickable only for public stages or the player's own;
-    /// GetStage must return a stage for that index.
+    /// an index without a stage (0, an empty slot) leaves Play unclickable.
     /// </summary>
     public void SetState(long userStageIndex)
     {
@@ -23,7 +23,7 @@ public class UIStageSlotBase : MonoBehaviour
         if (_playButton != null)
         {
             UserStage userStage = Singleton<UserStageManager>.Instance.GetStage(UserStageIndex);
-            _playButton.GetComponent<BoxCollider>().enabled = userStage._isPublic || userStage._userID == Singleton<UserInfoManager>.Instance.MyUser.UserID;
+            _playButton.GetComponent<BoxCollider>().enabled = null != userStage && (userStage._isPublic || userStage._userID == Singleton<UserInfoManager>.Instance.MyUser.UserID);
         }
         UpdateUI();
     }

@@ -532,6 +532,15 @@ public class User
 			}
 			Singleton<OreManager>.Instance.FromJson(data.ores);
 			Singleton<AdventurerManager>.Instance.FromJson(data.adventurers);
+			// the refill times saved (UserInfoManager.PickAxe, ItemReceive): pickaxes due while away come now
+			if(0 != data.nextPickaxeTime)
+			{
+				PickAxeTimer.Instance.TargetDT = new System.DateTime(data.nextPickaxeTime);
+			}
+			if(0 != data.freePickaxeTime)
+			{
+				FreePickaxeTimer.Instance.TargetDT = new System.DateTime(data.freePickaxeTime);
+			}
 		}
 	}
 

@@ -45,10 +45,9 @@ public class UserStageManager : Singleton<UserStageManager>
     {
         if (_userStageLIST.ContainsKey(id))
         {
-            _userStageLIST.Remove(id);
-
             //서버에 스테이지 삭제했다고 보낸다
             MCSendPacket.Instance.SendDeleteUserStage(id, null);
+            _userStageLIST.Remove(id);
         }
     }
 

@@ -1,13 +1,15 @@
 // The console start: the host's part. Sets the paths, loads the first scene ("Intro"), runs frames and reads typed
 // commands from standard input, one a line, so a person or a script plays the game as a player would:
-//   tree              the screen: active objects, label texts, sprite names, [button]s, toggles [on]/[off]
+//   tree              the screen: active objects, label texts, sprite and texture names, [button]s, toggles [on]/[off]
+//   tree PATH         the same for one object and what is under it
 //   click PATH        NGUI's OnClick to that object (UIButton runs its onClick list)
+//   type PATH = TEXT  TEXT typed into the text field (UIInput) at PATH, then Enter (its onSubmit)
 //   press PATH        a touch on the object: OnPress(true), a frame, OnPress(false)
 //   drag PATH DX DY   a touch that starts on the object and moves by (DX, DY) screen pixels, then lifts
 //   key NAME          a key (KeyCode name, e.g. Escape) for one frame; NAME+NAME presses several together
 //   wait N            run N frames
 //   quit
-// PATH is "/"-separated names from a root (e.g. UI Root/Popup/Button) or the name of one active object.
+// PATH is "/"-separated names from a root (e.g. UI Root/Popup/Button) or the name of one active object (which may hold "/").
 // After each command a few frames run so the result settles. The game's log is printed as it happens.
 // Data folder: --data PATH, or the GAME_DATA_PATH environment variable, or <checkout>/.gamedata.
 using System;
@@ -35,7 +37,7 @@ namespace Start
 
 			Engine.Init(root, data, typeof(Static).Assembly);
 			Console.WriteLine("checkout " + root + ", data " + Path.GetFullPath(data));
-			GameServerStandIn server = StartServerIfOnline(root);
+			GameServerStandIn server = StartServerIfOnline(root, data);
 			if (Engine.HasScene("Intro")) Engine.LoadScene("Intro");
 			else Console.WriteLine("No scene builder is registered for \"Intro\"; running an empty loop.");
 			Engine.Run(30);
@@ -59,14 +61,16 @@ namespace Start
 		}
 
 		// The online mode (isonline true in xml_IntroSetup) talks to the game's web server: its stand-in is started on
-		// the loopback address and port that the setup's active server row names.
-		static GameServerStandIn StartServerIfOnline(string root)
+		// the loopback address and port that the setup's active server row names; it keeps what it learns in the data folder.
+		static GameServerStandIn StartServerIfOnline(string root, string data)
 		{
 			XmlBaseDoc setup = new XmlBaseDoc();
 			setup.LoadXmlFromText(File.ReadAllText(Path.Combine(root, "Assets/Resources/Xml/xml_IntroSetup.xml")));
 			if (!bool.TryParse(setup.GetString("isonline", "Data"), out bool online) || !online) return null;
 			Uri url = new Uri(setup.GetString(setup.GetString("active server url node name", "Data"), "Data"));
 			GameServerStandIn server = new GameServerStandIn();
+			server.Trace = Console.Out;
+			server.StateFile = Path.Combine(data, "server-state.json");
 			server.Start(url.Port);
 			Console.WriteLine("online mode: the server stand-in answers on " + server.Url);
 			return server;
@@ -88,7 +92,7 @@ namespace Start
 			switch (cmd)
 			{
 				case "quit": case "exit": return false;
-				case "tree": foreach (GameObject r in Engine.Roots) Tree(r, 0); return true;
+				case "tree": if (rest.Length > 0) { GameObject t = Resolve(rest); if (t != null) Tree(t, 0); } else foreach (GameObject r in Engine.Roots) Tree(r, 0); return true;
 				case "wait": Engine.Run(rest.Length > 0 ? int.Parse(rest) : 1); return true;
 				case "key":
 					foreach (string k in rest.Split('+')) Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), k.Trim(), true));
@@ -98,6 +102,18 @@ namespace Start
 				{
 					GameObject go = Resolve(rest);
 					if (go != null) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+					return true;
+				}
+				case "type":
+				{
+					// type PATH = TEXT: the text typed into the field at PATH, then Enter (UIInput.Submit)
+					int eq = rest.IndexOf(" = ");
+					if (eq < 0) { Console.WriteLine("usage: type PATH = TEXT"); return true; }
+					GameObject go = Resolve(rest.Substring(0, eq));
+					UIInput input = go != null ? go.GetComponent<UIInput>() : null;
+					if (input == null) { if (go != null) Console.WriteLine("no text field at \"" + rest.Substring(0, eq) + "\""); return true; }
+					input.value = rest.Substring(eq + 3);
+					input.Submit();
 					return true;
 				}
 				case "press":
@@ -139,7 +155,7 @@ namespace Start
 					return true;
 				}
 				default:
-					Console.WriteLine("commands: tree | click PATH | press PATH | drag PATH DX DY | key NAME | wait N | quit");
+					Console.WriteLine("commands: tree [PATH] | click PATH | type PATH = TEXT | press PATH | drag PATH DX DY | key NAME | wait N | quit");
 					return true;
 			}
 		}
@@ -158,7 +174,7 @@ namespace Start
 				for (int i = 1; i < parts.Length && t != null; i++) t = Child(t, parts[i]);
 				if (t != null && t.gameObject.activeInHierarchy) hits.Add(t.gameObject);
 			}
-			if (hits.Count == 0 && parts.Length == 1)
+			if (hits.Count == 0)
 				foreach (GameObject r in Engine.Roots) Collect(r, path, hits);
 			if (hits.Count == 1) return hits[0];
 			Console.WriteLine(hits.Count == 0 ? "no active object at \"" + path + "\"" : "\"" + path + "\" names " + hits.Count + " objects; give the path from a root");
@@ -190,7 +206,7 @@ namespace Start
 			bool button = false;
 			foreach (Component c in g.GetComponents<Component>())
 			{
-				if (c == null) continue;
+				if (c == null || c is Behaviour off && !off.enabled && c.GetType().Name.StartsWith("UI")) continue; // a disabled widget is not drawn
 				Type t = c.GetType();
 				string text = StringProperty(c, "text");
 				if (text != null) notes.Add("\"" + text.Replace("\n", "\\n") + "\"");
@@ -198,6 +214,8 @@ namespace Start
 				if (on != null && on.PropertyType == typeof(bool) && c is MonoBehaviour) notes.Add((bool)on.GetValue(c) ? "[on]" : "[off]");
 				string sprite = StringProperty(c, "spriteName");
 				if (!string.IsNullOrEmpty(sprite)) notes.Add("sprite " + sprite);
+				PropertyInfo tex = c is MonoBehaviour ? t.GetProperty("mainTexture", BindingFlags.Public | BindingFlags.Instance) : null;
+				try { if (tex != null && tex.GetValue(c) is Texture x && !string.IsNullOrEmpty(x.name)) notes.Add("texture " + x.name); } catch { }
 				for (Type b = t; b != null; b = b.BaseType) if (b.Name == "UIButton") button = true;
 				if (c is MonoBehaviour && g.GetComponent<Collider>() != null && HasMethod(t, "OnClick")) button = true;
 			}

@@ -71,7 +71,7 @@ public class BootTests : IDisposable
 		Click("Toggle Terms");
 		Click("Toggle Privacy");
 		Click("OK");
-		Engine.Run(30);
+		Engine.Run(300);
 	}
 
 	void ToLobby()
@@ -90,12 +90,12 @@ public class BootTests : IDisposable
 		Assert.Null(Find("OK"));
 		Click("Toggle Privacy");
 		Click("OK");
-		Engine.Run(30);
+		Engine.Run(300);
 		Assert.Null(Find("Policy UI(Clone)"));
 		Assert.NotNull(Find("Google Sign In"));
 
 		Start();
-		Engine.Run(30);
+		Engine.Run(300);
 		Assert.Null(Find("Policy UI(Clone)"));
 		Assert.NotNull(Find("Google Sign In"));
 	}
@@ -154,7 +154,7 @@ public class BootTests : IDisposable
 		Assert.Equal(4, Singleton<UserInfoManager>.Instance.PickAxe);
 
 		Start();
-		Engine.Run(30);
+		Engine.Run(300);
 		ToLobby();
 		Assert.Equal(4, Singleton<UserInfoManager>.Instance.PickAxe);
 		Assert.Equal("4", Text("PickAxe", "Count"));
@@ -167,6 +167,7 @@ public class BootTests : IDisposable
 		Start();
 		Agree();
 		ToLobby();
+		Click("Close");	// the day's reward (Popup_DailyReward), shown on the first lobby of a day
 		Input.PressKey(KeyCode.Escape);
 		Engine.Run(2);
 		Assert.Equal(SlXmlMgr.Instance.GetUIText(10573), Text("MessageBox(Clone)", "Comment"));

@@ -23,7 +23,7 @@ public static class IntroScene
 
 		MainIntroScene main = SceneKit.Child<MainIntroScene>(root, "MainIntroScene");
 		main._goBackground = SceneKit.Child(main.transform, "Title");
-		SceneKit.Label(main._goBackground.transform, "Label", "MINE CRUSH");
+		SceneKit.Label(main._goBackground.transform, "Label", "Title");
 		main._goProgress = SceneKit.Child(main.transform, "Progress", false);
 		main._uiSliderProgress = SceneKit.Child<UISlider>(main._goProgress.transform, "Slider");
 		main._uiLabelProgress = SceneKit.Label(main._goProgress.transform, "Label");
@@ -42,6 +42,7 @@ public static class IntroScene
 		Intro login = SceneKit.Child<IntroLogin>(chain, "Login", false);
 		IntroNextScene next = SceneKit.Child<IntroNextScene>(chain, "NextScene", false);
 		next._nextScene = LobbyScene;
+		next._nextScene = SelectStageScene.AfterIntro(next._nextScene);
 		SceneKit.Button(google.transform, "Google Sign In", google, "Next", "Sign in with Google");
 		start._next = policy;
 		policy._next = patch;

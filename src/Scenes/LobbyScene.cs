@@ -80,8 +80,14 @@ public static class LobbyScene
 		block._goBlock = SceneKit.Child(block.transform, "Block", false);
 		block._goBlock.AddComponent<BoxCollider>();
 
+		LobbyPrefabs.Build(root, menus, ui);
+		ShopPrefabs.Lobby(root, ui);
+		OnlinePrefabs.AddToLobby(root, ui);
 		SceneKit.Child<TutorialIndexCheck>(root, "TutorialIndexCheck");
 		SceneKit.Child<MainSceneMsgCheck>(root, "MainSceneMsgCheck")._reviewPopup = review;
+		AdventurerPrefabs.AddToLobby(ui, menus.transform);
+		FriendPrefabs.AddToLobby(ui, menus);
+		EditorPrefabs.AddToLobby(ui, menus);
 	}
 
 	/// <summary>The stage start popup (StageObject.SelectStage opens it): the stage's mission and time, the
@@ -100,9 +106,9 @@ public static class LobbyScene
 		time._timeUiInfos = new UIShowGameTime.ShowGameTimeUIInfo[] { new UIShowGameTime.ShowGameTimeUIInfo(), new UIShowGameTime.ShowGameTimeUIInfo() };
 		time._timeUiInfos[1]._spriteName = "ingame_timeBG";
 		pop._showGameTime = time;
-		pop._uiScoreSprites = new UISprite[4];
+		pop._uiScoreSprites = new UISprite[3];
 		for (int i = 0; i < pop._uiScoreSprites.Length; ++i)
-			pop._uiScoreSprites[i] = SceneKit.Sprite(t, "Stars" + i, "star_" + i, false);
+			pop._uiScoreSprites[i] = SceneKit.Sprite(t, "Stars" + (i + 1), "star" + (i + 1), false);
 		pop._goInvite = SceneKit.Child(t, "Invite", false);
 		pop._myRank = SceneKit.Child(t, "MyRank", false);
 		pop._uiGridFriendRank = SceneKit.Child<UIGrid>(t, "FriendRank");
@@ -111,9 +117,12 @@ public static class LobbyScene
 		UIPowerUpItemBuy powerUp = SceneKit.Child<UIPowerUpItemBuy>(t, "PowerUp");
 		powerUp._needBuyDia = SceneKit.Child(powerUp.transform, "NeedBuyDia", false);
 		powerUp._needBuyCoin = SceneKit.Child(powerUp.transform, "NeedBuyCoin", false);
+		ShopPrefabs.PowerUpBuy(powerUp);
+		LobbyPrefabs.PowerUps(powerUp);
 		MissionTopUI mission = SceneKit.Child<MissionTopUI>(t, "Mission");
 		mission.gameObject.AddComponent<UIPanel>();
 		mission._uiGrid = SceneKit.Child<UIGrid>(mission.transform, "Grid");
+		LobbyPrefabs.MissionSlots(mission);
 		SceneKit.Button(t, "Start", pop, "StageStart", "Start");
 		SceneKit.Button(t, "Close", pop, "OnClose", "Close");
 		return pop;
@@ -144,7 +153,7 @@ public static class LobbyScene
 	{
 		FriendInfoSlot slot = SceneKit.Child<FriendInfoSlot>(parent, "UserSlot", false);
 		slot._uiLabelFriendName = SceneKit.Label(slot.transform, "Name");
-		SceneKit.Child<FacebookPhotoDownload>(slot.transform, "Photo");
+		FriendPrefabs.Photo(slot.transform);
 		return slot.gameObject;
 	}
 
@@ -173,6 +182,7 @@ public static class LobbyScene
 		sector._goLock = SceneKit.Child(go.transform, "Lock");
 		SceneKit.Sprite(sector._goLock.transform, "Icon", "lock");
 		sector._objects = SceneKit.Child(go.transform, "Objects", false);
+		LobbyPrefabs.Sector(sector);
 		sector._stages = new StageObject[StagesPerSector];
 		for (int i = 0; i < StagesPerSector; ++i)
 		{

@@ -119,6 +119,14 @@ namespace UnityEngine
 		public void Rewind() { foreach (AnimationState s in States) s.time = 0f; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 		public void Sample() { }
+		// As Unity does: the default clip starts when the object becomes active (playAutomatically).
+		bool _wasOn;
+		internal void AutoPlay()
+		{
+			bool on = gameObject.activeInHierarchy && enabled;
+			if (on && !_wasOn && playAutomatically && _defaultClip != null) Play(_defaultClip.name);
+			_wasOn = on;
+		}
 
 		internal void Tick(float dt)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.dll): Camera, Physics (nothing is hit), colliders, renderers, materials, shaders, textures (state only; nothing is drawn). Not Unity's code; written from the game's calls.
+// Stand-in for the Unity engine (UnityEngine.dll): Camera, Physics (rays against box colliders), colliders, renderers, materials, shaders, textures (state only; nothing is drawn). Not Unity's code; written from the game's calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,8 +95,37 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
-		public static bool Raycast(Ray ray) { return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
+		public static bool Raycast(Ray ray) { return Raycast(ray, out RaycastHit hit); }
+		// Box colliders of active objects, as axis-aligned boxes (center and size scaled by the object's scale, no
+		// rotation); the nearest one along the ray is hit (one that holds the ray's origin at distance 0).
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+		{
+			hitInfo = new RaycastHit();
+			float best = float.MaxValue;
+			foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+			{
+				if (!box.enabled || !box.gameObject.activeInHierarchy) continue;
+				Vector3 c = box.transform.TransformPoint(box.center), s = box.transform.lossyScale;
+				Vector3 half = new Vector3(Mathf.Abs(box.size.x * s.x), Mathf.Abs(box.size.y * s.y), Mathf.Abs(box.size.z * s.z)) * 0.5f;
+				float tMin = 0f, tMax = float.MaxValue;
+				bool hit = true;
+				for (int i = 0; i < 3 && hit; i++)
+				{
+					float o = ray.origin[i], d = ray.direction[i], lo = c[i] - half[i], hi = c[i] + half[i];
+					if (Mathf.Abs(d) < 1e-6f) { hit = o >= lo && o <= hi; continue; }
+					float t1 = (lo - o) / d, t2 = (hi - o) / d;
+					tMin = Mathf.Max(tMin, Mathf.Min(t1, t2));
+					tMax = Mathf.Min(tMax, Mathf.Max(t1, t2));
+					hit = tMin <= tMax;
+				}
+				if (hit && tMin < best)
+				{
+					best = tMin;
+					hitInfo = new RaycastHit { collider = box, point = ray.origin + ray.direction * tMin, distance = tMin };
+				}
+			}
+			return hitInfo.collider != null;
+		}
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
 		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }

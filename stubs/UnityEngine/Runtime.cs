@@ -60,7 +60,7 @@ namespace UnityEngine
 		{
 			if (Defer > 0 || go._isAsset || go._destroyed) return;
 			if (!go.activeInHierarchy) Coroutines.StopAllOn(go);
-			foreach (Component c in go._components.ToArray()) if (c is MonoBehaviour mb) ReconcileOne(mb);
+			foreach (Component c in go._components.ToArray()) if (c is MonoBehaviour mb) ReconcileOne(mb); else if (c is Animation an) an.AutoPlay();
 			foreach (Transform ch in go.transform._children.ToArray()) Reconcile(ch.gameObject);
 		}
 		internal static void OnReparent(GameObject go) { Reconcile(go); }

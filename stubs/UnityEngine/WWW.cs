@@ -110,7 +110,8 @@ namespace UnityEngine
 		}
 
 		public string url { get; }
-		public bool isDone { get { lock (this) return _done; } }
+		// The first look at a web request waits for its answer (a loopback server answers well within a frame), so runs repeat exactly.
+		public bool isDone { get { _task?.Wait(); lock (this) return _done; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public float progress { get { return isDone ? 1f : 0.5f; } }
 		public float uploadProgress { get { return isDone ? 1f : 0f; } }
@@ -140,7 +141,7 @@ namespace UnityEngine
 			get
 			{
 				if (_texture != null) return _texture;
-				_texture = new Texture2D(2, 2) { name = "" };
+				_texture = new Texture2D(2, 2) { name = url.Substring(url.LastIndexOf('/') + 1) };	// named after the file (Unity leaves it empty) so the text screen tells textures apart
 				if (isDone && error == null) _texture.LoadImage(bytes);
 				return _texture;
 			}

@@ -75,7 +75,8 @@ public class UIToggle : MonoBehaviour
 		Set(startsActive);
 	}
 
-	protected virtual void OnClick() { if (enabled) value = !value; }
+	// as NGUI: not while its collider is switched off (e.g. by a UIButton on the same object)
+	protected virtual void OnClick() { Collider c = GetComponent<Collider>(); if (enabled && (c == null || c.enabled)) value = !value; }
 
 	/// <summary>Changes the state, turns off the others of the group and runs onChange.</summary>
 	public void Set(bool state, bool notify = true)

@@ -44,9 +44,12 @@ namespace Facebook
 			IsInitialized = true;
 		}
 
+		// The player closes the login dialog instead of signing in (only a test sets it).
+		public static bool CancelLogIn;
+
 		public static void LogIn(Action<bool> done)
 		{
-			if (!IsInitialized) { done(false); return; }
+			if (!IsInitialized || CancelLogIn) { done(false); return; }
 			_sessionId = TestAccount.id;
 			if (_sessionFile != null) File.WriteAllText(_sessionFile, _sessionId);
 			done(true);

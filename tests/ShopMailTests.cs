@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The lobby's shop, power-ups, mail, daily reward and achievements, run as a player does from a first
+/// start (offline): clicks on the screens the program builds. Each test starts on a fresh data folder.
+/// </summary>
+[Collection("Engine")]
+public class ShopMailTests : IDisposable
+{
+	readonly string _data = Path.Combine(Path.GetTempPath(), "shop-" + Guid.NewGuid().ToString("N"));
+
+	public void Dispose()
+	{
+		try { Directory.Delete(_data, true); } catch (IOException) { }
+	}
+
+	static UserInfoManager Info { get { return Singleton<UserInfoManager>.Instance; } }
+
+	/// <summary>A first start to the lobby map; the day's reward popup is left open unless closed.</summary>
+	void ToLobby(bool closeDaily = true)
+	{
+		Assembly game = typeof(Static).Assembly;
+		foreach (Type t in game.GetTypes())
+			for (Type b = t.BaseType; b != null; b = b.BaseType)
+				if (b.IsGenericType && !b.ContainsGenericParameters && (b.GetGenericTypeDefinition() == typeof(Singleton<>) || b.GetGenericTypeDefinition() == typeof(MonoSingleton<>)))
+					b.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(SceneChanger).GetField("_activeCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+		typeof(InstanceAvatar).GetField("_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		MonoInstanceObject.ApplicationIsQuitting = false;
+		Engine.Init(GameHost.CheckoutRoot, _data, game);
+		Engine.Log = null;
+		Engine.LoadScene("Intro");
+		Engine.Run(10);
+		foreach (string name in new[] { "Toggle Terms", "Toggle Privacy", "OK" })
+			Click(name);
+		// the patch step writes the bundles in the background: its frames vary with the machine's load
+		for (int i = 0; i < 900 && Find("Google Sign In") == null; i++)
+			Engine.Run(1);
+		Click("Google Sign In");
+		for (int i = 0; i < 900 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != IntroScene.LobbyScene; i++)
+			Engine.Run(1);
+		Engine.Run(150);
+		Assert.Equal(IntroScene.LobbyScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		if (closeDaily)
+			Click("07. Daily Reward(Clone)/Close");
+	}
+
+	/// <summary>The active object at "Name/Child/..." whose first part is the first active object so named.</summary>
+	static GameObject Find(string path)
+	{
+		string[] parts = path.Split('/');
+		List<GameObject> found = new List<GameObject>();
+		foreach (GameObject r in Engine.Roots)
+			Collect(r, parts[0], found);
+		foreach (GameObject g in found)
+		{
+			Transform t = g.transform;
+			for (int i = 1; i < parts.Length && t != null; i++)
+				t = t.Find(parts[i]);
+			if (t != null && t.gameObject.activeInHierarchy)
+				return t.gameObject;
+		}
+		return null;
+	}
+
+	static void Collect(GameObject g, string name, List<GameObject> found)
+	{
+		if (!g.activeInHierarchy) return;
+		if (g.name == name) found.Add(g);
+		for (int i = 0; i < g.transform.childCount; i++) Collect(g.transform.GetChild(i).gameObject, name, found);
+	}
+
+	static void Click(string path)
+	{
+		GameObject go = Find(path);
+		Assert.True(go != null, "no active " + path);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Engine.Run(5);
+	}
+
+	static string Text(string path)
+	{
+		return Find(path).GetComponent<UILabel>().text;
+	}
+
+	/// <summary>The newest message box's text; the box is closed.</summary>
+	static string Message()
+	{
+		string text = Text("MessageBox(Clone)/Comment");
+		Click("MessageBox(Clone)/OK");
+		return text;
+	}
+
+	// ---- shop ----
+
+	[Fact]
+	public void ShopSellsForCoinsAndGems_RefusesTooFewCoinsRealMoneyAndAds()
+	{
+		ToLobby();
+		Click("LowerMenus/Shop");
+		Click("ShopUI(Clone)/PickaxeGoods/Goods3");	// 1 pickaxe for 300 coins
+		Assert.Equal("Pickaxes +1", Message());
+		Assert.Equal(6, Info.PickAxe);
+		Assert.Equal(200, Info.Coin);
+		Assert.Equal("6", Text("PickAxe/Count"));
+
+		Click("ShopUI(Clone)/PickaxeGoods/Goods3");	// 200 coins left
+		Assert.Equal(SlXmlMgr.Instance.GetUIText(10540), Message());
+		Assert.Equal(6, Info.PickAxe);
+		Assert.Equal(200, Info.Coin);
+
+		Click("ShopUI(Clone)/Tabs/Coin");
+		Click("ShopUI(Clone)/CoinGoods/Goods2");	// 1000 coins for 10 gems
+		Assert.Equal("Coins +1,000", Message());
+		Assert.Equal(1200, Info.Coin);
+		Assert.Equal(20, Info.Cash);
+
+		// real money: offline no receipt reaches the server; the store stand-in answers unpaid
+		Click("ShopUI(Clone)/Tabs/Gem");
+		Click("ShopUI(Clone)/GemGoods/Goods1");
+		Assert.Null(Find("MessageBox(Clone)"));
+		EmIAP.Create().BuyConsumable("gems_50", "payload");
+		Assert.Equal(SlXmlMgr.Instance.GetUIText(10104), Message());
+		Click("ShopUI(Clone)/GemGoods/Ad");
+		Assert.Equal(20, Info.Cash);
+		Assert.Equal(1200, Info.Coin);
+		Assert.Equal(6, Info.PickAxe);
+	}
+
+	// ---- power-ups ----
+
+	[Fact]
+	public void PowerUpWithNoneInStockIsBought_TooFewCoinsOffersTheShop()
+	{
+		ToLobby();
+		Click("3");
+		Assert.Equal("0", Text("Item1002/Count/Label"));
+		Click("Item1002");
+		Assert.Equal("Score up", Text("Popup_BuyItem/ItemName"));
+		Click("Popup_BuyItem/Buy1");
+		Assert.Equal(1, Info.MyUser.GetItem(1002));
+		Assert.Equal(400, Info.Coin);
+		Assert.Equal("1", Text("Item1002/Count/Label"));
+
+		Click("Item1005");	// paid in gems
+		Click("Popup_BuyItem/Buy5");
+		Assert.Equal(5, Info.MyUser.GetItem(1005));
+		Assert.Equal(5, Info.Cash);
+
+		Info.MyUser.SetItem(1002, 0);
+		Click("Item1002");
+		Click("Popup_BuyItem/Buy5");	// 500 coins, 400 left
+		Assert.Equal(0, Info.MyUser.GetItem(1002));
+		Assert.Equal(400, Info.Coin);
+		Assert.Equal(SlXmlMgr.Instance.GetUIText(10540), Text("NeedBuyCoin/Comment"));
+		Click("NeedBuyCoin/Shop");
+		Assert.NotNull(Find("ShopUI(Clone)/CoinGoods"));
+		Assert.Null(Find("Popup_StageStart"));
+	}
+
+	// ---- mail ----
+
+	[Fact]
+	public void MailIsListedReceivedOneByOneAndAll_AnExpiredOneIsRefused()
+	{
+		ToLobby();
+		Click("LowerMenus/Post");
+		Assert.Equal("6/50", Text("PostUI(Clone)/PostCount"));
+
+		Click("Grid/0000001893456000000/Receive");	// a pickaxe from Digger
+		Assert.Equal("1 pickaxes", Text("Get Item direction(Clone)/Grid/0/Count"));
+		Click("Get Item direction(Clone)/OK");
+		Assert.Equal(6, Info.PickAxe);
+		Assert.Equal("5/50", Text("PostUI(Clone)/PostCount"));
+
+		Click("Grid/0000001578355200000/Receive");	// expired
+		Assert.Equal(SlXmlMgr.Instance.GetUIText((int)eError.ExpiredTimeMail), Message());
+		Assert.Equal(30, Info.Cash);
+		Assert.Null(Info.GetMail("testmail6"));
+
+		Click("PostUI(Clone)/ReceiveAll");	// coins, an episode request, an episode help, the team's gems
+		Assert.Equal(SlXmlMgr.Instance.GetUIText(13024), Message());
+		Assert.Equal(700, Info.Coin);
+		Assert.Equal(33, Info.Cash);
+		Assert.Contains("FakeUser04", Info.MyUser._episodeHelps);
+		Assert.Equal("0/50", Text("PostUI(Clone)/PostCount"));
+		Assert.NotNull(Find("PostUI(Clone)/Empty"));
+	}
+
+	// ---- daily reward ----
+
+	[Fact]
+	public void DailyRewardIsGivenOnceADay()
+	{
+		ToLobby(false);
+		Assert.NotNull(Find("07. Daily Reward(Clone)/Day1/Received"));
+		Assert.Equal(2, Info.MyUser.GetItem(1001));	// day 1: one Extra turns
+		Assert.Equal(1, Info.MyUser.Daily);
+		Assert.Equal(Help.GetTimeString(Static._dayChecker), Info.MyUser.DayConnect);
+		Click("07. Daily Reward(Clone)/Close");
+		Assert.Null(Find("07. Daily Reward(Clone)"));
+
+		// the same day the lobby shows none; the next day gives day 2
+		Popup_DailyReward.Open();
+		Engine.Run(100);
+		Assert.Null(Find("07. Daily Reward(Clone)"));
+		Info.MyUser.DayConnect = "20000101";
+		Popup_DailyReward.Open();
+		Engine.Run(100);
+		Assert.NotNull(Find("07. Daily Reward(Clone)/Day2/Received"));
+		Assert.Equal(6, Info.PickAxe);
+		Assert.Equal(2, Info.MyUser.Daily);
+	}
+
+	// ---- achievements ----
+
+	[Fact]
+	public void AchievementCountedBySpendingIsClaimedOnce()
+	{
+		ToLobby();
+		AchievementManager achievements = Singleton<AchievementManager>.Instance;
+		Info.Coin = 1500;
+		Click("LowerMenus/Shop");
+		Click("ShopUI(Clone)/PickaxeGoods/Goods3");
+		Message();
+		Click("ShopUI(Clone)/PickaxeGoods/Goods3");
+		Message();
+		Click("ShopUI(Clone)/PickaxeGoods/Goods3");
+		Message();
+		Click("ShopUI(Clone)/PickaxeGoods/Goods3");	// 1200 coins spent
+		Message();
+		Click("ShopUI(Clone)/Close");
+		Assert.True(achievements.GetAchievement(2001).IsComplete);
+
+		Click("LowerMenus/Achievement");
+		Assert.Equal("1000 / 1000", Text("Grid/0_00002001/NotComplete/Progress"));
+		Click("Grid/0_00002001/NotComplete/Receive");
+		Click("Get Item direction(Clone)/OK");
+		Assert.Equal(35, Info.Cash);
+		Assert.Null(Find("Grid/0_00002001"));
+		Assert.NotNull(Find("Grid/1_00002002"));
+
+		// claimed again (as a second request would): refused, nothing more given
+		object answer = null;
+		MCSendPacket.Instance.SendRecieveAchieveReward(achievements.GetAchievement(2001), o => answer = o);
+		Assert.NotEqual(0, ((Recv_RecieveAchieveReward)answer).error);
+		Assert.Equal(35, Info.Cash);
+	}
+
+	[Fact]
+	public void EpisodeHelpFromTheSameFriendCountsOnce()
+	{
+		ToLobby();
+		Info.AddMail(Mail.CreateMail("FakeUser04", "Pebble", Info.MyUser.UserID, eMailType.EPISODE_RESP, "again", 2, 0, "Episode", Mail.ExpiredTime(), Static._createMailIdenty));
+		Info.RemoveMail("testmail6");	// the expired one
+		Click("LowerMenus/Post");
+		Click("PostUI(Clone)/ReceiveAll");
+		Assert.Equal(SlXmlMgr.Instance.GetUIText(15065), Message());
+		Assert.Null(Find("MessageBox(Clone)"));
+		Assert.Single(Info.MyUser._episodeHelps, "FakeUser04");
+	}
+}
