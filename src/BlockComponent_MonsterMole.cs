@@ -135,7 +135,6 @@ public class BlockComponent_MonsterMole : BlockComponent_Monster
                     if (false == pathList[0].IsPathEnable)
                         continue;
                     nearPath = pathList[0];
-                    pathList.RemoveAt(0);
                 }
             }
         }

@@ -105,7 +105,7 @@ public class MCFakeData : Singleton<MCFakeData>
 		{
 			string sender = (string)mails[i][0];
 			User from = GetUser(sender);
-			me.AddMail(Mail.CreateMail(sender, (null != from) ? from.NickName : "Mine Crush", me.UserID, (eMailType)mails[i][1], "testmail" + (i + 1),
+			me.AddMail(Mail.CreateMail(sender, (null != from) ? from.NickName : "The team", me.UserID, (eMailType)mails[i][1], "testmail" + (i + 1),
 				(int)mails[i][2], (int)mails[i][3], (string)mails[i][4], (long)mails[i][5] + (i + 1) * day, Static._createMailIdenty));
 		}
 	}

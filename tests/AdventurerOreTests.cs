@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The adventurer, ore and lucky slot screens as the program runs them: from the start (policy, sign-in,
@@ -15,97 +14,14 @@ using Xunit;
 [Collection("Engine")]
 public class AdventurerOreTests : IDisposable
 {
-	readonly string _data = Path.Combine(Path.GetTempPath(), "advore-" + Guid.NewGuid().ToString("N"));
+	readonly string _data = NewDataDir("advore");
 
-	public void Dispose()
-	{
-		try { Directory.Delete(_data, true); } catch (IOException) { }
-	}
+	public void Dispose() { DeleteDir(_data); }
 
-	// ---- a start of the program, as BootTests does it ----
+	// ---- a start of the program (GameHost), the day's reward closed ----
 
-	void ToLobby()
-	{
-		Assembly game = typeof(Static).Assembly;
-		foreach (Type t in game.GetTypes())
-			for (Type b = t.BaseType; b != null; b = b.BaseType)
-				if (b.IsGenericType && !b.ContainsGenericParameters && (b.GetGenericTypeDefinition() == typeof(Singleton<>) || b.GetGenericTypeDefinition() == typeof(MonoSingleton<>)))
-					b.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(SceneChanger).GetField("_activeCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		typeof(InstanceAvatar).GetField("_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		MonoInstanceObject.ApplicationIsQuitting = false;
+	void ToLobby() { StartToLobby(_data); }
 
-		Engine.Init(GameHost.CheckoutRoot, _data, game);
-		Engine.Log = null;
-		Engine.LoadScene("Intro");
-		Until("Toggle Terms");
-		Click("Toggle Terms");
-		Click("Toggle Privacy");
-		Click("OK");
-		Until("Google Sign In");
-		Click("Google Sign In");
-		Until("Adventurers");
-		Engine.Run(30);
-		Assert.Equal(IntroScene.LobbyScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-		GameObject daily = Find("07. Daily Reward(Clone)");
-		if (daily != null)
-			Click(daily.transform.Find("Close").gameObject);
-	}
-
-	/// <summary>Runs frames until the object is shown (at most 600).</summary>
-	static void Until(string name)
-	{
-		for (int i = 0; i < 600 && Find(name) == null; ++i)
-			Engine.Run(1);
-	}
-
-	static GameObject Find(string name)
-	{
-		List<GameObject> found = new List<GameObject>();
-		foreach (GameObject r in Engine.Roots)
-			Collect(r, name, found);
-		return found.Count > 0 ? found[0] : null;
-	}
-
-	static void Collect(GameObject g, string name, List<GameObject> found)
-	{
-		if (!g.activeInHierarchy) return;
-		if (g.name == name) found.Add(g);
-		for (int i = 0; i < g.transform.childCount; i++) Collect(g.transform.GetChild(i).gameObject, name, found);
-	}
-
-	static void Click(string name)
-	{
-		GameObject go = Find(name);
-		Assert.True(go != null, "no active " + name);
-		Click(go);
-	}
-
-	static void Click(GameObject go)
-	{
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Engine.Run(5);
-	}
-
-	static void Click(string parent, string child)
-	{
-		Transform t = Find(parent).transform.Find(child);
-		Assert.True(t != null && t.gameObject.activeInHierarchy, "no active " + parent + "/" + child);
-		Click(t.gameObject);
-	}
-
-	static string Text(string parent, string child)
-	{
-		return Find(parent).transform.Find(child).GetComponent<UILabel>().text;
-	}
-
-	static string Message()
-	{
-		GameObject box = Find("MessageBox(Clone)");
-		return box == null ? null : box.transform.Find("Comment").GetComponent<UILabel>().text;
-	}
-
-	static UserInfoManager Info { get { return Singleton<UserInfoManager>.Instance; } }
 	static AdventurerManager Adventurers { get { return AdventurerManager.Instance; } }
 
 	static void Give(params int[] ids)

@@ -1,9 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The boot as the program runs it: scene "Intro" (policy, patch, sign-in, offline login) to the lobby map
@@ -13,73 +12,12 @@ using Xunit;
 [Collection("Engine")]
 public class BootTests : IDisposable
 {
-	readonly string _data = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
+	readonly string _data = NewDataDir("boot");
 
-	public void Dispose()
-	{
-		try { Directory.Delete(_data, true); } catch (IOException) { }
-	}
+	public void Dispose() { DeleteDir(_data); }
 
 	/// <summary>A start of the program on this test's data folder: the Intro scene and its first frames.</summary>
-	void Start()
-	{
-		Assembly game = typeof(Static).Assembly;
-		foreach (Type t in game.GetTypes())
-			for (Type b = t.BaseType; b != null; b = b.BaseType)
-				if (b.IsGenericType && !b.ContainsGenericParameters && (b.GetGenericTypeDefinition() == typeof(Singleton<>) || b.GetGenericTypeDefinition() == typeof(MonoSingleton<>)))
-					b.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(SceneChanger).GetField("_activeCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		typeof(InstanceAvatar).GetField("_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		MonoInstanceObject.ApplicationIsQuitting = false;
-
-		Engine.Init(GameHost.CheckoutRoot, _data, game);
-		Engine.Log = null;
-		Engine.LoadScene("Intro");
-		Engine.Run(10);
-	}
-
-	static GameObject Find(string name)
-	{
-		List<GameObject> found = new List<GameObject>();
-		foreach (GameObject r in Engine.Roots)
-			Collect(r, name, found);
-		return found.Count > 0 ? found[0] : null;
-	}
-
-	static void Collect(GameObject g, string name, List<GameObject> found)
-	{
-		if (!g.activeInHierarchy) return;
-		if (g.name == name) found.Add(g);
-		for (int i = 0; i < g.transform.childCount; i++) Collect(g.transform.GetChild(i).gameObject, name, found);
-	}
-
-	static void Click(string name)
-	{
-		GameObject go = Find(name);
-		Assert.True(go != null, "no active " + name);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Engine.Run(5);
-	}
-
-	static string Text(string parent, string child)
-	{
-		return Find(parent).transform.Find(child).GetComponent<UILabel>().text;
-	}
-
-	void Agree()
-	{
-		Click("Toggle Terms");
-		Click("Toggle Privacy");
-		Click("OK");
-		Engine.Run(300);
-	}
-
-	void ToLobby()
-	{
-		Click("Google Sign In");
-		Engine.Run(150);
-		Assert.Equal(IntroScene.LobbyScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-	}
+	void Start() { Boot(_data); }
 
 	[Fact]
 	public void FirstStartShowsThePolicy_AgreeingGoesOn_SecondStartSkipsIt()
@@ -90,12 +28,12 @@ public class BootTests : IDisposable
 		Assert.Null(Find("OK"));
 		Click("Toggle Privacy");
 		Click("OK");
-		Engine.Run(300);
+		RunUntil("Google Sign In");
 		Assert.Null(Find("Policy UI(Clone)"));
 		Assert.NotNull(Find("Google Sign In"));
 
 		Start();
-		Engine.Run(300);
+		RunUntil("Google Sign In");
 		Assert.Null(Find("Policy UI(Clone)"));
 		Assert.NotNull(Find("Google Sign In"));
 	}
@@ -104,7 +42,7 @@ public class BootTests : IDisposable
 	public void PatchStepLoadsTheBundles()
 	{
 		Start();
-		Agree();
+		ToGoogleSignIn();
 		Assert.NotEmpty(ResourceLoader.Instance.AssetBundleLIST);
 		foreach (AssetBundleInfo bundle in ResourceLoader.Instance.AssetBundleLIST.Values)
 		{
@@ -119,7 +57,6 @@ public class BootTests : IDisposable
 	public void SignInAndOfflineLoginLoadTheLocalTestPlayer()
 	{
 		Start();
-		Agree();
 		ToLobby();
 		Assert.False(string.IsNullOrEmpty(MonoSingleton<MCGoogle>.Instance.GoogleID()));
 		Assert.Equal("LocalTestUser", Singleton<GameInfo>.Instance.userId);
@@ -133,7 +70,6 @@ public class BootTests : IDisposable
 	public void LobbyShowsTheCurrentEpisodeAndThePlayersCounters()
 	{
 		Start();
-		Agree();
 		ToLobby();
 		Assert.Equal("EP.1", Text("map 0001", "Episode"));
 		Assert.Equal("3", Find("StagePlayerPoint").transform.parent.parent.name);
@@ -146,7 +82,6 @@ public class BootTests : IDisposable
 	public void SecondStartAfterLeavingASceneShowsTheSamePlayerData()
 	{
 		Start();
-		Agree();
 		ToLobby();
 		Click("3");
 		Click("Start");
@@ -154,7 +89,7 @@ public class BootTests : IDisposable
 		Assert.Equal(4, Singleton<UserInfoManager>.Instance.PickAxe);
 
 		Start();
-		Engine.Run(300);
+		RunUntil("Google Sign In");
 		ToLobby();
 		Assert.Equal(4, Singleton<UserInfoManager>.Instance.PickAxe);
 		Assert.Equal("4", Text("PickAxe", "Count"));
@@ -165,8 +100,8 @@ public class BootTests : IDisposable
 	public void BackKeyOnTheLobbyAsksToLeave()
 	{
 		Start();
-		Agree();
 		ToLobby();
+		RunUntil("07. Daily Reward(Clone)/Close");
 		Click("Close");	// the day's reward (Popup_DailyReward), shown on the first lobby of a day
 		Input.PressKey(KeyCode.Escape);
 		Engine.Run(2);
@@ -179,13 +114,13 @@ public class BootTests : IDisposable
 	public void LobbyActsOnTheMessagesOtherScenesLeave()
 	{
 		Start();
-		Agree();
+		ToGoogleSignIn();
 		Click("Google Sign In");
 		GameInfo info = Singleton<GameInfo>.Instance;
 		info.MainSceneMsg = eMainSceneMsg.OpenStageStart;
 		info.MainSceneMsg = eMainSceneMsg.UpdateStagePos;
 		info.NextStageID = 2;
-		Engine.Run(150);
+		OnTheMap(150);
 		Assert.Equal(eMainSceneMsg.None, info.MainSceneMsg);
 		Assert.Equal("STAGE 2", Text("Popup_StageStart", "StageNumber"));
 		Assert.Equal("3", Find("StagePlayerPoint").transform.parent.parent.name);

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The stage editor and the player's stage slots as the program runs them from the start: my map editor
@@ -20,42 +20,19 @@ public class EditorTests : IDisposable
 	const string Box = "UI Root/PopupPosition/MessageBox(Clone)/";
 	const string Pop = "UI Root/Popups/";
 	const string Panel = Pop + "MapTool_MissionSetting/Panels/GetMaterial/";
-	readonly string _data = Path.Combine(Path.GetTempPath(), "editor-" + Guid.NewGuid().ToString("N"));
+	readonly string _data = NewDataDir("editor");
 
-	public void Dispose()
-	{
-		try { Directory.Delete(_data, true); } catch (IOException) { }
-	}
+	public void Dispose() { DeleteDir(_data); }
 
-	// ---- a start of the program, as BootTests makes it ----
+	// ---- a start of the program (GameHost) ----
 
-	void Start()
-	{
-		Assembly game = typeof(Static).Assembly;
-		foreach (Type t in game.GetTypes())
-			for (Type b = t.BaseType; b != null; b = b.BaseType)
-				if (b.IsGenericType && !b.ContainsGenericParameters && (b.GetGenericTypeDefinition() == typeof(Singleton<>) || b.GetGenericTypeDefinition() == typeof(MonoSingleton<>)))
-					b.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(SceneChanger).GetField("_activeCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		typeof(InstanceAvatar).GetField("_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		MonoInstanceObject.ApplicationIsQuitting = false;
-		Engine.Init(GameHost.CheckoutRoot, _data, game);
-		Engine.Log = null;
-		Engine.LoadScene("Intro");
-		Engine.Run(10);
-	}
+	void Start() { Boot(_data); }
 
 	/// <summary>The lobby, signed in to Facebook through the "My maps" gate: my map editor is open.</summary>
 	void MyMaps()
 	{
 		Start();
-		Click("Toggle Terms");
-		Click("Toggle Privacy");
-		Click("OK");
-		for (int i = 0; i < 300 && Go("Google Sign In") == null; ++i)
-			Engine.Frame();
-		Click("Google Sign In");
-		Engine.Run(150);
+		ToLobby();
 		Click("MyMaps");
 		Assert.Equal(Text(Box + "Comment"), SlXmlMgr.Instance.GetUIText(13031));
 		Click(Box + "OK");
@@ -100,63 +77,8 @@ public class EditorTests : IDisposable
 		Click(Pop + "MapTool_ErrorCheck/Close");
 	}
 
-	static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 	static StageXmlData Stage { get { return InstanceAvatar.Get<MapTool_Info>().GetStage(); } }
-	static User Me { get { return Singleton<UserInfoManager>.Instance.MyUser; } }
 	static string Message { get { return Text(Box + "Comment"); } }
-
-	/// <summary>An active object by its path from a root or by its unique name (as the program's commands).</summary>
-	static GameObject Go(string path)
-	{
-		string[] parts = path.Split('/');
-		List<GameObject> found = new List<GameObject>();
-		foreach (GameObject r in Engine.Roots)
-		{
-			if (!r.activeInHierarchy || r.name != parts[0]) continue;
-			Transform t = r.transform;
-			for (int i = 1; i < parts.Length && t != null; i++)
-			{
-				Transform next = null;
-				for (int c = 0; c < t.childCount && next == null; c++)
-					if (t.GetChild(c).name == parts[i] && t.GetChild(c).gameObject.activeInHierarchy) next = t.GetChild(c);
-				t = next;
-			}
-			if (t != null) found.Add(t.gameObject);
-		}
-		if (found.Count == 0)
-			foreach (GameObject r in Engine.Roots) Collect(r, path, found);
-		return found.Count > 0 ? found[0] : null;
-	}
-
-	static void Collect(GameObject g, string name, List<GameObject> found)
-	{
-		if (!g.activeInHierarchy) return;
-		if (g.name == name) found.Add(g);
-		for (int i = 0; i < g.transform.childCount; i++) Collect(g.transform.GetChild(i).gameObject, name, found);
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = Go(path);
-		Assert.True(go != null, "no active " + path);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Engine.Run(5);
-	}
-
-	static void Type(string path, string text)
-	{
-		UIInput input = Go(path).GetComponent<UIInput>();
-		input.value = text;
-		input.Submit();
-		Engine.Run(5);
-	}
-
-	static string Text(string path)
-	{
-		GameObject go = Go(path);
-		Assert.True(go != null, "no active " + path);
-		return go.GetComponent<UILabel>().text;
-	}
 
 	// ---- my map editor ----
 
@@ -169,7 +91,7 @@ public class EditorTests : IDisposable
 		Click("BuySlot");
 		Click(Pop + "MapEditor(Clone)/Popup_BuyStage/Buy");
 		Assert.Equal("0/2", Text(Maps + "StageCount"));
-		Assert.NotNull(Go(Maps + "Slots/Grid/002"));
+		Assert.NotNull(Find(Maps + "Slots/Grid/002"));
 		Assert.Equal(20, Singleton<UserInfoManager>.Instance.Cash);
 
 		Me.MaxStageSlot = Singleton<StringData>.Instance.GetInt("MaxUserStageSlot");
@@ -296,7 +218,7 @@ public class EditorTests : IDisposable
 		Click("Test");
 		Engine.Run(30);
 		Assert.Equal(MapToolScene.SceneName, Scene);
-		Assert.NotNull(Go(Pop + "MapTool_ErrorCheck"));
+		Assert.NotNull(Find(Pop + "MapTool_ErrorCheck"));
 
 		Click(Pop + "MapTool_ErrorCheck/Close");
 		MakeGoodStage();
@@ -397,7 +319,7 @@ public class EditorTests : IDisposable
 		Click(Slot1 + "Info/Open");
 		Click("Publish");
 		Assert.True(MCFakeData.Instance.GetUserStage(id)._isPublic);
-		Assert.False(Go(Slot1 + "Commands/Edit").GetComponent<UIButton>().isEnabled);
+		Assert.False(Find(Slot1 + "Commands/Edit").GetComponent<UIButton>().isEnabled);
 
 		Singleton<UserStageManager>.Instance.GetStage(id)._error = 1;
 		Click("Play");
@@ -440,13 +362,7 @@ public class EditorTests : IDisposable
 	public void ToolModeSavesStageFiles_TheLoadPopupAndSelectStageListThem()
 	{
 		Start();
-		Click("Toggle Terms");
-		Click("Toggle Privacy");
-		Click("OK");
-		for (int i = 0; i < 300 && Go("Google Sign In") == null; ++i)
-			Engine.Frame();
-		Click("Google Sign In");
-		Engine.Run(150);
+		ToLobby();
 		Singleton<GameInfo>.Instance.PlayWork = ePlayWork.Tool;
 		SceneChanger.Scene(SelectStageScene.SceneName);
 		Engine.Run(200);
@@ -468,7 +384,7 @@ public class EditorTests : IDisposable
 		Click(Pop + "MapTool_ErrorCheck/Close");
 
 		Click("UI Root/MapTool_Info/Body/Close");
-		GameObject entry = Go(Pop + "MapTool_StageLoadPopup/Files/Grid").transform.GetChild(0).gameObject;
+		GameObject entry = Find(Pop + "MapTool_StageLoadPopup/Files/Grid").transform.GetChild(0).gameObject;
 		Assert.Equal("tool1", entry.GetComponentInChildren<UILabel>().text);
 		entry.SendMessage("OnClick");
 		Engine.Run(5);
@@ -478,7 +394,7 @@ public class EditorTests : IDisposable
 		SceneChanger.Scene(SelectStageScene.SceneName);
 		Engine.Run(200);
 		Click("MyStages");
-		Assert.Equal("tool1", Go("0000").GetComponentInChildren<UILabel>().text);
+		Assert.Equal("tool1", Find("0000").GetComponentInChildren<UILabel>().text);
 		Click("0000");
 		Engine.Run(200);
 		Assert.Equal(StageTestScene.SceneName, Scene);

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Facebook;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The friend features as the program runs them from the start: the Facebook gate and sign-in (the SDK
@@ -18,49 +18,17 @@ public class FriendTests : IDisposable
 	const string Lobby = "UI Root/Popups/";
 	const string Maps = Lobby + "MapEditor(Clone)/Popup_FriendMapList/";
 	const string StartPop = Lobby + "MapEditor(Clone)/Popup_FriendStageStartPop/";
-	readonly string _data = Path.Combine(Path.GetTempPath(), "friends-" + Guid.NewGuid().ToString("N"));
+	readonly string _data = NewDataDir("friends");
 
 	public void Dispose()
 	{
 		FacebookSdk.CancelLogIn = false;
-		try { Directory.Delete(_data, true); } catch (IOException) { }
+		DeleteDir(_data);
 	}
 
-	// ---- a start of the program, as BootTests makes it ----
+	// ---- a start of the program (GameHost) ----
 
-	void Start()
-	{
-		Assembly game = typeof(Static).Assembly;
-		foreach (Type t in game.GetTypes())
-			for (Type b = t.BaseType; b != null; b = b.BaseType)
-				if (b.IsGenericType && !b.ContainsGenericParameters && (b.GetGenericTypeDefinition() == typeof(Singleton<>) || b.GetGenericTypeDefinition() == typeof(MonoSingleton<>)))
-					b.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(SceneChanger).GetField("_activeCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		typeof(InstanceAvatar).GetField("_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		MonoInstanceObject.ApplicationIsQuitting = false;
-		FacebookSdk.Invites.Clear();
-
-		Engine.Init(GameHost.CheckoutRoot, _data, game);
-		Engine.Log = null;
-		Engine.LoadScene("Intro");
-		Engine.Run(10);
-	}
-
-	void ToLobby(bool first = true)
-	{
-		if (first)
-		{
-			Click("Toggle Terms");
-			Click("Toggle Privacy");
-			Click("OK");
-		}
-		// the patch step writes the bundles with real asynchronous file writes: wait for them, not a fixed count
-		for (int i = 0; i < 3000 && Go("Google Sign In") == null; i++)
-			Engine.Frame();
-		Click("Google Sign In");
-		Engine.Run(150);
-		Assert.Equal(IntroScene.LobbyScene, Scene);
-	}
+	void Start() { Boot(_data); }
 
 	/// <summary>The lobby, signed in to Facebook through a friend gate (menu, prompt, OK).</summary>
 	void SignedIn(string menu = "Friends")
@@ -71,49 +39,8 @@ public class FriendTests : IDisposable
 		Click("UI Root/PopupPosition/MessageBox(Clone)/OK");
 	}
 
-	static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
-	static User Me { get { return Singleton<UserInfoManager>.Instance.MyUser; } }
-
-	/// <summary>An active object by its path from a root ("A/B/C", first match at each step) or by its unique name.</summary>
-	static GameObject Go(string path)
-	{
-		string[] parts = path.Split('/');
-		List<GameObject> found = new List<GameObject>();
-		foreach (GameObject r in Engine.Roots)
-		{
-			if (parts.Length == 1) { Collect(r, path, found); continue; }
-			if (!r.activeInHierarchy || r.name != parts[0]) continue;
-			Transform t = r.transform;
-			for (int i = 1; i < parts.Length && t != null; i++)
-			{
-				Transform next = null;
-				for (int c = 0; c < t.childCount && next == null; c++)
-					if (t.GetChild(c).name == parts[i] && t.GetChild(c).gameObject.activeInHierarchy) next = t.GetChild(c);
-				t = next;
-			}
-			if (t != null) found.Add(t.gameObject);
-		}
-		return found.Count > 0 ? found[0] : null;
-	}
-
-	static void Collect(GameObject g, string name, List<GameObject> found)
-	{
-		if (!g.activeInHierarchy) return;
-		if (g.name == name) found.Add(g);
-		for (int i = 0; i < g.transform.childCount; i++) Collect(g.transform.GetChild(i).gameObject, name, found);
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = Go(path);
-		Assert.True(go != null, "no active " + path);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Engine.Run(5);
-	}
-
-	static string Text(string path) { return Go(path).GetComponent<UILabel>().text; }
 	static string Message { get { return Text("UI Root/PopupPosition/MessageBox(Clone)/Comment"); } }
-	static int Rows(string grid) { return Go(grid).transform.childCount; }
+	static int Rows(string grid) { return Find(grid).transform.childCount; }
 
 	// ---- the gate and the sign-in ----
 
@@ -124,7 +51,7 @@ public class FriendTests : IDisposable
 		ToLobby();
 		Click("Friends");
 		Assert.Equal(SlXmlMgr.Instance.GetUIText(13032), Message);
-		Assert.Null(Go(Lobby + "Popup_FriendList"));
+		Assert.Null(Find(Lobby + "Popup_FriendList"));
 		Click("UI Root/PopupPosition/MessageBox(Clone)/OK");
 		Assert.True(MonoSingleton<MCFacebook>.Instance.IsAuthentication);
 		Assert.Equal(4, Rows(Lobby + "Popup_FriendList/Scroll/Grid"));
@@ -154,7 +81,7 @@ public class FriendTests : IDisposable
 		Click("UI Root/PopupPosition/MessageBox(Clone)/OK");
 		Assert.False(MonoSingleton<MCFacebook>.Instance.IsAuthentication);
 		Assert.Null(MonoSingleton<MCFacebook>.Instance.reserveCallBack);
-		Assert.Null(Go(Lobby + "Popup_FriendList"));
+		Assert.Null(Find(Lobby + "Popup_FriendList"));
 	}
 
 	[Fact]
@@ -162,14 +89,14 @@ public class FriendTests : IDisposable
 	{
 		SignedIn();
 		Start();
-		ToLobby(false);
+		ToLobby();
 		Assert.True(MonoSingleton<MCFacebook>.Instance.IsReqFriendList);
 		Assert.NotNull(Singleton<UserInfoManager>.Instance.GetFBUser("fbFakeUser01"));
 
 		// FacebookLoginStep.cs:17 went on as signed in when the login failed
 		FacebookSdk.CancelLogIn = true;
 		Start();
-		ToLobby(false);
+		ToLobby();
 		Assert.False(MonoSingleton<MCFacebook>.Instance.IsReqFriendList);
 		Assert.Null(Singleton<UserInfoManager>.Instance.GetFBUser("fbFakeUser01"));
 	}
@@ -196,7 +123,7 @@ public class FriendTests : IDisposable
 		Assert.False(Me.IsEnableSendPickaxe("FakeUser02"));
 		Assert.InRange(next - DateTime.UtcNow.Ticks, TimeSpan.FromMinutes(59).Ticks, TimeSpan.FromMinutes(60).Ticks);
 		Assert.StartsWith("59:", Text(row + "SendTime"));
-		Assert.False(Go(row + "Send").GetComponent<UIButton>().isEnabled);
+		Assert.False(Find(row + "Send").GetComponent<UIButton>().isEnabled);
 
 		// again too soon: the button is off and the code sends nothing
 		MCSendPacket.Instance.SendUserPickaxe("FakeUser02", null);
@@ -210,7 +137,7 @@ public class FriendTests : IDisposable
 		SignedIn();
 		Engine.Run(100);
 		Assert.NotNull(FacebookPhotoManager.Instance.Get("fbFakeUser01"));
-		Assert.True(Go(Lobby + "Popup_FriendList/Scroll/Grid/Friend Digger/Photo/Picture").GetComponent<UITexture>().enabled);
+		Assert.True(Find(Lobby + "Popup_FriendList/Scroll/Grid/Friend Digger/Photo/Picture").GetComponent<UITexture>().enabled);
 		Assert.Equal("Digger", Text("UI Root/Map/Episodes/map 0001/Objects/3/FriendPos/UserSlot(Clone)/Name"));
 		Assert.Equal("Rocky", Text("UI Root/Map/Episodes/map 0002/Objects/6/FriendPos/UserSlot(Clone)/Name"));
 	}
@@ -226,7 +153,7 @@ public class FriendTests : IDisposable
 		foreach (string friend in new[] { "Digger", "Rocky", "Goldie" })
 			Click(grid + "Friend " + friend + "/Ask");
 		Assert.Equal("0", Text(Lobby + "Popup_ReqEpisodeFriend/EnableCount"));
-		Assert.True(Go(grid + "Friend Digger/Ask").GetComponent<UIToggle>().value);
+		Assert.True(Find(grid + "Friend Digger/Ask").GetComponent<UIToggle>().value);
 
 		// a fourth one is over the limit
 		Click(grid + "Friend Pebble/Ask");
@@ -313,7 +240,7 @@ public class FriendTests : IDisposable
 
 	static string[] Names(string path)
 	{
-		Transform t = Go(path).transform;
+		Transform t = Find(path).transform;
 		string[] names = new string[t.childCount];
 		for (int i = 0; i < names.Length; i++) names[i] = t.GetChild(i).name;
 		return names;
@@ -334,7 +261,7 @@ public class FriendTests : IDisposable
 		Me.FriendshipPoint = 4;
 		Click("ReceiveReward");
 		Assert.Equal(1, Me.FriendshipPoint);
-		Assert.NotNull(Go(Maps + "Get Item direction(Clone)"));
+		Assert.NotNull(Find(Maps + "Get Item direction(Clone)"));
 		Assert.Equal("1/3", Text(Maps + "FriendshipReward/Point"));
 	}
 }

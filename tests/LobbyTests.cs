@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The lobby map's jobs as the program runs them: from the start (policy, sign-in, offline login) to the map
@@ -14,144 +12,19 @@ using Xunit;
 [Collection("Engine")]
 public class LobbyTests : IDisposable
 {
-	readonly string _data = Path.Combine(Path.GetTempPath(), "lobby-" + Guid.NewGuid().ToString("N"));
+	readonly string _data = NewDataDir("lobby");
 
-	public void Dispose()
-	{
-		try { Directory.Delete(_data, true); } catch (IOException) { }
-	}
+	public void Dispose() { DeleteDir(_data); }
 
-	// ---- a start of the program, as BootTests does it ----
+	// ---- a start of the program (GameHost), the day's reward closed ----
 
-	void ToLobby()
-	{
-		StartProgram();
-		Until(() => Find("Toggle Terms") != null);
-		Click("Toggle Terms");
-		Click("Toggle Privacy");
-		Click("OK");
-		SignIn();
-	}
+	void ToLobby() { StartToLobby(_data); }
 
-	/// <summary>A later start on the same data folder: no policy, straight to sign-in.</summary>
-	void ToLobbyAgain()
-	{
-		StartProgram();
-		SignIn();
-	}
-
-	void StartProgram()
-	{
-		Assembly game = typeof(Static).Assembly;
-		foreach (Type t in game.GetTypes())
-			for (Type b = t.BaseType; b != null; b = b.BaseType)
-				if (b.IsGenericType && !b.ContainsGenericParameters && (b.GetGenericTypeDefinition() == typeof(Singleton<>) || b.GetGenericTypeDefinition() == typeof(MonoSingleton<>)))
-					b.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(SceneChanger).GetField("_activeCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		typeof(InstanceAvatar).GetField("_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		MonoInstanceObject.ApplicationIsQuitting = false;
-
-		Engine.Init(GameHost.CheckoutRoot, _data, game);
-		Engine.Log = null;
-		Engine.LoadScene("Intro");
-		Engine.Run(10);
-	}
-
-	static void SignIn()
-	{
-		Until(() => Find("Google Sign In") != null);
-		Click("Google Sign In");
-		OnTheMap();
-	}
-
-	/// <summary>Frames until the map has loaded and placed itself (the loading takes a few frames, the
-	/// bundle reads some real time), then a few more.</summary>
-	static void OnTheMap()
-	{
-		Until(() => Scene == IntroScene.LobbyScene && MapSectorManager.Instance != null && !MapSectorManager.Instance.AllShowMap && Find("loading_panel_15(Clone)") == null);
-		Engine.Run(30);
-		CloseDailyReward();
-	}
-
-	static void Until(Func<bool> done, int frames = 1000)
-	{
-		for (int i = 0; i < frames && !done(); i++)
-		{
-			Engine.Run(1);
-			if (!done())
-				System.Threading.Thread.Sleep(1);
-		}
-		Assert.True(done(), "waited " + frames + " frames in vain");
-	}
-
-	/// <summary>The map again (as after a scene change), with the player's data as it is now.</summary>
 	static void ReloadLobby()
 	{
-		Engine.LoadScene(IntroScene.LobbyScene);
-		Engine.Run(5);
-		OnTheMap();
+		GameHost.ReloadLobby();
+		CloseDailyReward();
 	}
-
-	static void CloseDailyReward()
-	{
-		// on a first start the day's reward is granted (its Close shows once granted)
-		GameObject daily = Find("07. Daily Reward(Clone)");
-		if (daily == null)
-			return;
-		GameObject close = daily.transform.Find("Close").gameObject;
-		Until(() => close.activeInHierarchy);
-		Click(close);
-		Assert.Null(Find("07. Daily Reward(Clone)"));
-	}
-
-	static GameObject Find(string name)
-	{
-		List<GameObject> found = new List<GameObject>();
-		foreach (GameObject r in Engine.Roots)
-			Collect(r, name, found);
-		return found.Count > 0 ? found[0] : null;
-	}
-
-	static void Collect(GameObject g, string name, List<GameObject> found)
-	{
-		if (!g.activeInHierarchy) return;
-		if (g.name == name) found.Add(g);
-		for (int i = 0; i < g.transform.childCount; i++) Collect(g.transform.GetChild(i).gameObject, name, found);
-	}
-
-	static void Click(string name)
-	{
-		GameObject go = Find(name);
-		Assert.True(go != null, "no active " + name);
-		Click(go);
-	}
-
-	static void Click(GameObject go)
-	{
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Engine.Run(5);
-	}
-
-	static void Click(string parent, string child)
-	{
-		Transform t = Find(parent).transform.Find(child);
-		Assert.True(t != null && t.gameObject.activeInHierarchy, "no active " + parent + "/" + child);
-		Click(t.gameObject);
-	}
-
-	static string Text(string parent, string child)
-	{
-		return Find(parent).transform.Find(child).GetComponent<UILabel>().text;
-	}
-
-	static string Message()
-	{
-		GameObject box = Find("MessageBox(Clone)");
-		return box == null ? null : box.transform.Find("Comment").GetComponent<UILabel>().text;
-	}
-
-	static UserInfoManager Info { get { return Singleton<UserInfoManager>.Instance; } }
-	static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 
 	/// <summary>Stages 1..last cleared with this score each (100000: three stars), the player at stage last.</summary>
 	static void Cleared(long last, int score)
@@ -192,7 +65,7 @@ public class LobbyTests : IDisposable
 		Assert.Equal(5, Info.PickAxe);
 		Click("3");
 		Click("Popup_StageStart", "Start");
-		Until(() => Scene == "StageTest");
+		RunUntil(() => Scene == "StageTest");
 		Assert.Equal(4, Info.PickAxe);
 		Assert.Equal(3, Singleton<GameInfo>.Instance.PlayStageID);
 		Assert.Equal("StageTest", Scene);
@@ -240,7 +113,7 @@ public class LobbyTests : IDisposable
 		Info.PickAxe = 2;
 		Info.MyUser.PrivateData.nextPickaxeTime = DateTime.UtcNow.AddSeconds(-1900).Ticks;
 		Info.MyUser.SaveToLocal();
-		ToLobbyAgain();
+		ToLobby();
 		Assert.Equal(4, Info.PickAxe);
 		Assert.Equal("4", Text("PickAxe", "Count"));
 

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// Adventurers, ores, achievements, refill timers, the lucky slot, the patch step and the managers' part of
@@ -38,11 +38,7 @@ public class ManagersTests : IDisposable
 
 	public ManagersTests()
 	{
-		GameHost.Start();
-		foreach (Type t in new[] { typeof(XmlManager), typeof(StringData), typeof(GameInfo), typeof(UserInfoManager),
-			typeof(AdventurerManager), typeof(AdventurerCollectionManager), typeof(OreManager), typeof(AchievementManager),
-			typeof(MCFakeServer), typeof(MCFakeData), typeof(ResourceLoader), typeof(NetConfig) })
-			ResetSingleton(t);
+		GameHost.Start();	// the game's singletons reset
 
 		foreach (string file in Directory.GetFiles(Path.Combine(GameHost.CheckoutRoot, "Assets", "06. Xml"), "*.xml"))
 			AddTable(Path.GetFileNameWithoutExtension(file), File.ReadAllText(file), new XmlBaseDoc());
@@ -62,25 +58,7 @@ public class ManagersTests : IDisposable
 		// the loaded bundles stay with this test
 		ResetSingleton(typeof(ResourceLoader));
 		ResetSingleton(typeof(NetConfig));
-		try { Directory.Delete(GameHost.DataPath, true); } catch (IOException) { }
-	}
-
-	static void AddTable(string name, string text, XmlBaseDoc doc)
-	{
-		doc.LoadXmlFromText(text);
-		Singleton<XmlManager>.Instance.AddXml(name, doc);
-	}
-
-	static void ResetSingleton(Type t)
-	{
-		for (Type b = t.BaseType; b != null; b = b.BaseType)
-		{
-			if (b.IsGenericType && (b.GetGenericTypeDefinition() == typeof(Singleton<>) || b.GetGenericTypeDefinition() == typeof(MonoSingleton<>)))
-			{
-				b.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-				return;
-			}
-		}
+		DeleteDir(GameHost.DataPath);
 	}
 
 	/// <summary>The patch step as the intro runs it (IntroSetup's settings, then IntroPatch enabling PatchLoadScene).</summary>
@@ -98,7 +76,7 @@ public class ManagersTests : IDisposable
 
 		if (main != null) InstanceAvatar.Get<MainIntroScene>().OnProgress();
 		InstanceAvatar.Get<PatchLoadScene>().enabled = true;
-		for (int i = 0; i < 300 && !patch.IsPatchComplete; ++i) Engine.Frame();
+		RunUntil(() => patch.IsPatchComplete, 3000, "the patch step");	// it writes the bundle files in real time
 		return patch;
 	}
 

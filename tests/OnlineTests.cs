@@ -1,12 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The online mode as the program runs it: the game server's stand-in on a free loopback port, the game's own
@@ -16,7 +15,7 @@ using Xunit;
 [Collection("Engine")]
 public class OnlineTests : IDisposable
 {
-	readonly string _data = Path.Combine(Path.GetTempPath(), "online-" + Guid.NewGuid().ToString("N"));
+	readonly string _data = NewDataDir("online");
 	readonly GameServerStandIn _server = new GameServerStandIn();
 
 	public OnlineTests()
@@ -31,7 +30,7 @@ public class OnlineTests : IDisposable
 	public void Dispose()
 	{
 		_server.Stop();
-		try { Directory.Delete(_data, true); } catch (IOException) { }
+		DeleteDir(_data);
 	}
 
 	/// <summary>A start in the online mode on this test's data folder (policy agreed; storeSuffix picks the
@@ -40,61 +39,14 @@ public class OnlineTests : IDisposable
 	{
 		Directory.CreateDirectory(_data);
 		File.WriteAllText(Path.Combine(_data, "PlayerPrefs.txt"), "s\tpolicyAgree\tTrue\n" + (storeSuffix == null ? "" : "s\tFakeGoogleID\t" + storeSuffix + "\n"));
-		Assembly game = typeof(Static).Assembly;
-		foreach (Type t in game.GetTypes())
-			for (Type b = t.BaseType; b != null; b = b.BaseType)
-				if (b.IsGenericType && !b.ContainsGenericParameters && (b.GetGenericTypeDefinition() == typeof(Singleton<>) || b.GetGenericTypeDefinition() == typeof(MonoSingleton<>) || b.GetGenericTypeDefinition() == typeof(SlWebBase<>)))
-					b.GetField(b.GetGenericTypeDefinition() == typeof(SlWebBase<>) ? "_inst" : "_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(SceneChanger).GetField("_activeCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		typeof(InstanceAvatar).GetField("_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		MonoInstanceObject.ApplicationIsQuitting = false;
-
-		Engine.Init(GameHost.CheckoutRoot, _data, game);
-		Engine.Log = null;
-		Engine.LoadScene("Intro");
-		Engine.Frame();
+		GameHost.Start("Intro", true, _data);
 		// the game's own switches, as isonline true and the server row of xml_IntroSetup would set them
 		Singleton<NetConfig>.Instance.IsOnline = true;
 		NetConfig.ServerUrl = _server.Url;
 		Singleton<GameInfo>.Instance.bundleVersionCode = clientVersion;
-		// the patch step preloads each bundle asset a frame; then the version check and the notices
-		for (int i = 0; i < 1000 && !Engine.QuitRequested && Find("Google Sign In") == null && Find("MessageBox(Clone)") == null; i++)
-			Engine.Frame();
+		// the patch step writes and preloads the bundles; then the version check and the notices
+		RunUntil(() => Engine.QuitRequested || Find("Google Sign In") != null || Find("MessageBox(Clone)") != null, 3000, "Google Sign In or a message");
 		Engine.Run(5);
-	}
-
-	void ToLobby()
-	{
-		Click("Google Sign In");
-		Engine.Run(150);
-	}
-
-	static GameObject Find(string name, GameObject under = null)
-	{
-		List<GameObject> found = new List<GameObject>();
-		foreach (GameObject r in under != null ? new[] { under } : Engine.Roots)
-			Collect(r, name, found);
-		return found.Count > 0 ? found[0] : null;
-	}
-
-	static void Collect(GameObject g, string name, List<GameObject> found)
-	{
-		if (!g.activeInHierarchy) return;
-		if (g.name == name) found.Add(g);
-		for (int i = 0; i < g.transform.childCount; i++) Collect(g.transform.GetChild(i).gameObject, name, found);
-	}
-
-	static void Click(string name, GameObject under = null)
-	{
-		GameObject go = Find(name, under);
-		Assert.True(go != null, "no active " + name);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Engine.Run(5);
-	}
-
-	static string Text(string name, GameObject under = null)
-	{
-		return Find(name, under).GetComponent<UILabel>().text;
 	}
 
 	// a request straight to the server (paths and fields as src/SlWebApi.cs names them)
@@ -123,7 +75,7 @@ public class OnlineTests : IDisposable
 		Click("OK2");	// Restore
 		Assert.Equal("The account is restored.", Text("Comment", Find("MessageBox(Clone)")));
 		Click("OK", Find("MessageBox(Clone)"));
-		Engine.Run(150);
+		OnTheMap(150);
 		Assert.Equal("u1002", Singleton<GameInfo>.Instance.userId);
 		Assert.NotNull(Find("Map"));
 
@@ -210,7 +162,7 @@ public class OnlineTests : IDisposable
 		ToLobby();
 		Click("Post", Find("LowerMenus"));
 		Assert.Equal("1/50", Text("PostCount"));
-		Assert.Equal("Welcome to Mine Crush!", Text("Message", Find("Grid", Find("PostUI(Clone)"))));
+		Assert.Equal("Welcome to the mine!", Text("Message", Find("Grid", Find("PostUI(Clone)"))));
 
 		MCSendPacket.Instance.SendUserPickaxe("u1001", null);
 		User me = Singleton<UserInfoManager>.Instance.MyUser;

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // The player's save round-trips through the file; the offline server answers from the player's data and the tables.
 public class PlayerDataTests : IDisposable
@@ -25,15 +25,8 @@ public class PlayerDataTests : IDisposable
 
 	public PlayerDataTests()
 	{
-		_dir = Path.Combine(Path.GetTempPath(), "playerdata-" + Guid.NewGuid().ToString("N"));
-		Engine.Init(FindCheckoutRoot(), _dir, typeof(Static).Assembly);
-
-		foreach (Type t in new[] { typeof(XmlManager), typeof(StringData), typeof(UserInfoManager), typeof(MCFakeData),
-			typeof(MCFakeServer), typeof(UserStageManager), typeof(AchievementManager), typeof(OreManager),
-			typeof(AdventurerManager), typeof(GameInfo), typeof(NetConfig) })
-		{
-			typeof(Singleton<>).MakeGenericType(t).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		}
+		_dir = NewDataDir("playerdata");
+		GameHost.Start(null, true, _dir);	// the game's singletons reset
 
 		AddTable("StringData", StringDataXml);
 		AddTable("Episode", EpisodeXml);
@@ -42,24 +35,7 @@ public class PlayerDataTests : IDisposable
 
 	public void Dispose()
 	{
-		try { Directory.Delete(_dir, true); } catch (IOException) { }
-	}
-
-	static string FindCheckoutRoot()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (dir != null && !Directory.Exists(Path.Combine(dir, "src")))
-		{
-			dir = Path.GetDirectoryName(dir);
-		}
-		return dir ?? Directory.GetCurrentDirectory();
-	}
-
-	static void AddTable(string name, string xml)
-	{
-		XmlBaseDoc doc = new XmlBaseDoc();
-		doc.LoadXmlFromText(xml);
-		Singleton<XmlManager>.Instance.AddXml(name, doc);
+		DeleteDir(_dir);
 	}
 
 	static T Send<T>(object packet) where T : class

@@ -3,32 +3,22 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.Json.Nodes;
-using System.Threading;
 using Billing;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // The online mode's web clients against the server stand-in (on a free loopback port), and billing.
 public class ServicesTests : IDisposable
 {
 	readonly GameServerStandIn _server = new GameServerStandIn();
-	readonly string _temp = Path.Combine(Path.GetTempPath(), "services-" + Guid.NewGuid().ToString("N"));
+	readonly string _temp = NewDataDir("services");
 
-	static string Root
-	{
-		get
-		{
-			string d = AppContext.BaseDirectory;
-			while (!Directory.Exists(Path.Combine(d, "stubs", "Server"))) d = Path.GetDirectoryName(d);
-			return d;
-		}
-	}
-
-	static string DataFile { get { return Path.Combine(Root, "stubs", "Server", "server-data.json"); } }
+	static string DataFile { get { return Path.Combine(CheckoutRoot, "stubs", "Server", "server-data.json"); } }
 
 	public ServicesTests()
 	{
-		Engine.Init(Root, _temp, typeof(Static).Assembly);
+		GameHost.Start(null, true, _temp);
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();
 		int port = ((IPEndPoint)l.LocalEndpoint).Port;
@@ -42,7 +32,7 @@ public class ServicesTests : IDisposable
 		_server.Stop();
 		NetConfig.ServerUrl = string.Empty;
 		BillingClient.SetTestPaid(false);
-		try { Directory.Delete(_temp, true); } catch (IOException) { }
+		DeleteDir(_temp);
 	}
 
 	// Runs engine frames until the web client hands its reply to the callback.
@@ -50,13 +40,7 @@ public class ServicesTests : IDisposable
 	{
 		string reply = null;
 		request(r => reply = r);
-		DateTime until = DateTime.UtcNow.AddSeconds(10);
-		while (reply == null && DateTime.UtcNow < until)
-		{
-			Engine.Frame();
-			Thread.Sleep(2);
-		}
-		Assert.NotNull(reply);
+		RunUntil(() => reply != null, 5000, "the web reply");
 		return JsonUtility.FromJson<T>(reply);
 	}
 

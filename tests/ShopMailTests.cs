@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The lobby's shop, power-ups, mail, daily reward and achievements, run as a player does from a first
@@ -12,80 +10,16 @@ using Xunit;
 [Collection("Engine")]
 public class ShopMailTests : IDisposable
 {
-	readonly string _data = Path.Combine(Path.GetTempPath(), "shop-" + Guid.NewGuid().ToString("N"));
+	readonly string _data = NewDataDir("shop");
 
-	public void Dispose()
-	{
-		try { Directory.Delete(_data, true); } catch (IOException) { }
-	}
+	public void Dispose() { DeleteDir(_data); }
 
-	static UserInfoManager Info { get { return Singleton<UserInfoManager>.Instance; } }
-
-	/// <summary>A first start to the lobby map; the day's reward popup is left open unless closed.</summary>
+	/// <summary>A first start to the lobby map; the day's reward popup is left open (once granted) unless closed.</summary>
 	void ToLobby(bool closeDaily = true)
 	{
-		Assembly game = typeof(Static).Assembly;
-		foreach (Type t in game.GetTypes())
-			for (Type b = t.BaseType; b != null; b = b.BaseType)
-				if (b.IsGenericType && !b.ContainsGenericParameters && (b.GetGenericTypeDefinition() == typeof(Singleton<>) || b.GetGenericTypeDefinition() == typeof(MonoSingleton<>)))
-					b.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(SceneChanger).GetField("_activeCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		typeof(InstanceAvatar).GetField("_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		MonoInstanceObject.ApplicationIsQuitting = false;
-		Engine.Init(GameHost.CheckoutRoot, _data, game);
-		Engine.Log = null;
-		Engine.LoadScene("Intro");
-		Engine.Run(10);
-		foreach (string name in new[] { "Toggle Terms", "Toggle Privacy", "OK" })
-			Click(name);
-		// the patch step writes the bundles in the background: its frames vary with the machine's load
-		for (int i = 0; i < 900 && Find("Google Sign In") == null; i++)
-			Engine.Run(1);
-		Click("Google Sign In");
-		for (int i = 0; i < 900 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != IntroScene.LobbyScene; i++)
-			Engine.Run(1);
-		Engine.Run(150);
-		Assert.Equal(IntroScene.LobbyScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-		if (closeDaily)
-			Click("07. Daily Reward(Clone)/Close");
-	}
-
-	/// <summary>The active object at "Name/Child/..." whose first part is the first active object so named.</summary>
-	static GameObject Find(string path)
-	{
-		string[] parts = path.Split('/');
-		List<GameObject> found = new List<GameObject>();
-		foreach (GameObject r in Engine.Roots)
-			Collect(r, parts[0], found);
-		foreach (GameObject g in found)
-		{
-			Transform t = g.transform;
-			for (int i = 1; i < parts.Length && t != null; i++)
-				t = t.Find(parts[i]);
-			if (t != null && t.gameObject.activeInHierarchy)
-				return t.gameObject;
-		}
-		return null;
-	}
-
-	static void Collect(GameObject g, string name, List<GameObject> found)
-	{
-		if (!g.activeInHierarchy) return;
-		if (g.name == name) found.Add(g);
-		for (int i = 0; i < g.transform.childCount; i++) Collect(g.transform.GetChild(i).gameObject, name, found);
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = Find(path);
-		Assert.True(go != null, "no active " + path);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Engine.Run(5);
-	}
-
-	static string Text(string path)
-	{
-		return Find(path).GetComponent<UILabel>().text;
+		StartToLobby(_data, closeDaily);
+		if (!closeDaily)
+			RunUntil("07. Daily Reward(Clone)/Close");
 	}
 
 	/// <summary>The newest message box's text; the box is closed.</summary>

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// Stage play core: the stage file format, the step machine, the path search and the board build.
@@ -12,17 +13,6 @@ using Xunit;
 [Collection("Engine")]
 public class StageCoreTests
 {
-	static string CheckoutRoot
-	{
-		get
-		{
-			string dir = AppContext.BaseDirectory;
-			while (null != dir && false == Directory.Exists(Path.Combine(dir, "Assets", "06. Xml")))
-				dir = Path.GetDirectoryName(dir);
-			return dir;
-		}
-	}
-
 	static string StoryStageFile
 	{
 		get { return Path.Combine(CheckoutRoot, "Assets", "06. Xml", "Stage", "Stage_0001.xml"); }
@@ -30,8 +20,7 @@ public class StageCoreTests
 
 	static void StartEngine()
 	{
-		string temp = Path.Combine(Path.GetTempPath(), "stagecore-" + Guid.NewGuid().ToString("N"));
-		Engine.Init(CheckoutRoot, temp, typeof(Static).Assembly);
+		GameHost.Start(null, true, NewDataDir("stagecore"));
 		Singleton<GameInfo>.Instance.PlayWork = ePlayWork.Tool;
 	}
 
@@ -121,7 +110,7 @@ public class StageCoreTests
 	[Fact]
 	public void StageFileIsWrittenToItsPathAndReadFromIt()
 	{
-		string path = Path.Combine(Path.GetTempPath(), "stagecore-" + Guid.NewGuid().ToString("N"), "MyStage", "first.usr");
+		string path = Path.Combine(NewDataDir("stagecore"), "MyStage", "first.usr");
 		StageXmlData sd = new StageXmlData(string.Empty);
 		sd.fileName = path;
 		sd.Title = "Mine";
@@ -293,8 +282,7 @@ public class StageCoreTests
 		loader.LoadAssetBundleInfo();
 		bool[] done = new bool[1];
 		host.StartCoroutine(Until(loader.LoadAssetBundle(null, string.Empty), done));
-		for (int i = 0; i < 600 && false == done[0]; ++i)
-			Engine.Frame();
+		RunUntil(() => done[0], 3000, "the bundles");	// written to the data folder in real time
 		Singleton<BlockInfoLIST>.Instance.Load();
 	}
 

@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// Stage play (scene "StageTest") as the program runs it: from the intro and the lobby map (stage 3 is the
@@ -13,48 +11,20 @@ using Xunit;
 [Collection("Engine")]
 public class StagePlayTests : IDisposable
 {
-	readonly string _data = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
+	readonly string _data = NewDataDir("play");
 
-	public void Dispose()
-	{
-		try { Directory.Delete(_data, true); } catch (IOException) { }
-	}
+	public void Dispose() { DeleteDir(_data); }
 
 	// ---- the program ----
 
 	/// <summary>A start of the program on this test's data folder (static state reset, as a new process).</summary>
-	void Start()
-	{
-		Assembly game = typeof(Static).Assembly;
-		foreach (Type t in game.GetTypes())
-			for (Type b = t.BaseType; b != null; b = b.BaseType)
-				if (b.IsGenericType && !b.ContainsGenericParameters && (b.GetGenericTypeDefinition() == typeof(Singleton<>) || b.GetGenericTypeDefinition() == typeof(MonoSingleton<>)))
-					b.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(SceneChanger).GetField("_activeCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		typeof(InstanceAvatar).GetField("_isDestroyed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		MonoInstanceObject.ApplicationIsQuitting = false;
-		LoadInfo.IsLoaded = false;
+	void Start() { Boot(_data); }
 
-		Engine.Init(GameHost.CheckoutRoot, _data, game);
-		Engine.Log = null;
-		Engine.LoadScene("Intro");
-		Engine.Run(10);
-	}
-
-	/// <summary>From a first start to the stage's play: policy, sign-in, the lobby, the stage's start popup.</summary>
-	void ToStage(int stage, bool firstStart = true)
+	/// <summary>From a start to the stage's play: policy (on a first start), sign-in, the lobby, the stage's start popup.</summary>
+	void ToStage(int stage)
 	{
 		Start();
-		if (firstStart)
-		{
-			Click("Toggle Terms");
-			Click("Toggle Privacy");
-			Click("OK");
-			Engine.Run(30);
-		}
-		RunUntil(() => null != Find("Google Sign In"), 600);
-		Click("Google Sign In");
-		Engine.Run(150);
+		ToLobby();
 		Click(stage.ToString());
 		Click("Start");
 		Engine.Run(200);
@@ -64,56 +34,6 @@ public class StagePlayTests : IDisposable
 			Engine.Run(120);
 		}
 		Assert.Equal("USER_INPUT", Step());
-	}
-
-	static GameObject Find(string name)
-	{
-		List<GameObject> found = new List<GameObject>();
-		foreach (GameObject r in Engine.Roots)
-			Collect(r, name, found);
-		return found.Count > 0 ? found[0] : null;
-	}
-
-	static void Collect(GameObject g, string name, List<GameObject> found)
-	{
-		if (!g.activeInHierarchy) return;
-		if (g.name == name) found.Add(g);
-		for (int i = 0; i < g.transform.childCount; i++) Collect(g.transform.GetChild(i).gameObject, name, found);
-	}
-
-	static void Click(string name)
-	{
-		GameObject go = Find(name);
-		Assert.True(go != null, "no active " + name);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Engine.Run(5);
-	}
-
-	/// <summary>A touch that starts on the block at cell "x,y" and moves one cell (dx, dy), as the start's drag.</summary>
-	static void Drag(string cell, int dx, int dy, int frames = 60)
-	{
-		GameObject go = Find(cell);
-		Assert.True(go != null, "no block at " + cell);
-		Vector2 p = Camera.main.WorldToScreenPoint(go.transform.position);
-		Input.SetTouch(p, TouchPhase.Began);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		Engine.Frame();
-		for (int i = 1; i <= 4; i++)
-		{
-			Input.SetTouch(p + new Vector2(dx, dy) * 95f * i / 4f, TouchPhase.Moved);
-			Engine.Frame();
-		}
-		Input.SetTouch(p + new Vector2(dx, dy) * 95f, TouchPhase.Ended);
-		if (go != null) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		Engine.Run(frames);
-	}
-
-	static string Text(string path)
-	{
-		string[] parts = path.Split('/');
-		Transform t = Find(parts[0]).transform;
-		for (int i = 1; i < parts.Length; i++) t = t.Find(parts[i]);
-		return t.GetComponent<UILabel>().text;
 	}
 
 	/// <summary>Waits for the match hint (shown after a few idle seconds) and makes the move it shows.</summary>
@@ -139,9 +59,7 @@ public class StagePlayTests : IDisposable
 
 	static void RunUntil(Func<bool> done, int max)
 	{
-		for (int i = 0; i < max && false == done(); ++i)
-			Engine.Frame();
-		Assert.True(done(), "not reached in " + max + " frames; " + (null != InstanceAvatar.Get<StageManager>() ? "step " + Step() + ", turns " + Text("Turns/Value") + "\n" + Rows() : "scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name));
+		GameHost.RunUntil(done, max, () => "not reached in " + max + " frames; " + (null != InstanceAvatar.Get<StageManager>() ? "step " + Step() + ", turns " + Text("Turns/Value") + "\n" + Rows() : "scene " + Scene));
 	}
 
 	// ---- jobs ----
@@ -173,6 +91,7 @@ public class StagePlayTests : IDisposable
 		Assert.Contains("1[2002]", Rows());
 
 		Drag("2,1", 0, -1);
+		RunUntil(() => "USER_INPUT" == Step(), 300);
 		Assert.StartsWith("1 2 2005 ", Text("Rows/Row 0"));
 
 		// the rainbow swapped with a 1 takes every 1; the rocket among them fires its column
@@ -236,7 +155,7 @@ public class StagePlayTests : IDisposable
 		Assert.Equal("STAGE 4", Text("Popup_StageStart/StageNumber"));
 
 		// A new start reads the save: stage 3 is cleared and stage 4 is the current one.
-		ToStage(4, false);
+		ToStage(4);
 		Assert.NotNull(Singleton<UserInfoManager>.Instance.GetStageClearInfo(3));
 		Assert.Equal("Stage 4", InstanceAvatar.Get<StageManager>().SD.Title);
 	}
@@ -378,12 +297,7 @@ public class StagePlayTests : IDisposable
 	void ToStageFile(int stage)
 	{
 		Start();
-		Click("Toggle Terms");
-		Click("Toggle Privacy");
-		Click("OK");
-		RunUntil(() => null != Find("Google Sign In"), 600);
-		Click("Google Sign In");
-		Engine.Run(150);
+		ToLobby();
 		GameInfo info = Singleton<GameInfo>.Instance;
 		info.PlayStageID = stage;
 		info.PlayStagePath = Singleton<XmlManager>.Instance.GetXml("StageMapInfo").GetString(stage, "Path");
@@ -446,12 +360,7 @@ public class StagePlayTests : IDisposable
 	public void StartPowerUpsChosenInTheStartPopupArePlayedAndSpent()
 	{
 		Start();
-		Click("Toggle Terms");
-		Click("Toggle Privacy");
-		Click("OK");
-		RunUntil(() => null != Find("Google Sign In"), 600);
-		Click("Google Sign In");
-		Engine.Run(150);
+		ToLobby();
 		Click("3");
 		int extraTurns = Singleton<UserInfoManager>.Instance.MyUser.GetItem(1001);
 		Click("Item1001");
@@ -462,5 +371,36 @@ public class StagePlayTests : IDisposable
 		Assert.Equal("13", Text("Turns/Value"));
 		Assert.Contains("[200", Rows());
 		Assert.Equal(extraTurns - 1, Singleton<UserInfoManager>.Instance.MyUser.GetItem(1001));
+	}
+
+	[Fact]
+	public void APackmanEatsABlockBesideItEachTurnAndLeavesGravel()
+	{
+		ToStageFile(8);
+		Assert.Equal("4 5 1 3 4 3001 1 3", Text("Rows/Row 3"));
+		Assert.Equal(1, InstanceAvatar.Get<MonsterManager>().hasMonsters ? 1 : 0);
+
+		Drag("2,2", 1, 0, 120);
+		Assert.Equal("USER_INPUT", Step());
+		Assert.NotEqual("3001", InstanceAvatar.Get<BlockManager>().GetBlock(5, 3, 1).StrBlock);
+		Assert.Equal("7", InstanceAvatar.Get<BlockManager>().GetBlock(5, 3, 1).StrBlock);
+		Assert.Contains("3001", Rows());
+	}
+
+	[Fact]
+	public void DynamiteCountsTheTurnsDownAndFailsTheStageAtZero()
+	{
+		ToStageFile(9);
+		Assert.EndsWith(" 3[1010]", Text("Rows/Row 7"));
+		UILabel count = InstanceAvatar.Get<BlockManager>().GetBlock(7, 7, 1).GetComponentInChildren<BlockComponent_Dynamite>()._uiCount;
+		Assert.Equal("3", count.text);
+
+		Drag("2,2", 1, 0, 120);
+		Assert.Equal("2", count.text);
+		Drag("4,5", 1, 0, 120);
+		FollowHint();
+		// at zero it goes off: no continue is offered
+		RunUntil(() => null != Find("Popup_IngameMissionFailOK"), 300);
+		Assert.Null(Find("Popup_IngameMissionFailWait"));
 	}
 }

@@ -42,6 +42,9 @@ public static class StagePrefabs
 		return go;
 	}
 
+	/// <summary>The Ani prefab of block N, for other prefab files (StageMonsterPrefabs).</summary>
+	public static GameObject AniOf(int index) { return Ani(index); }
+
 	public static void AddClip(Animation ani, string name, float length, string eventName, bool loop)
 	{
 		AnimationClip clip = new AnimationClip();
@@ -82,6 +85,7 @@ public static class StagePrefabs
 	[PrefabBuilder("05. Prefabs/04. Component/Ani 2008")] static GameObject Ani2008() { return Ani(2008); }
 	[PrefabBuilder("05. Prefabs/04. Component/Ani 2009")] static GameObject Ani2009() { return Ani(2009); }
 	[PrefabBuilder("05. Prefabs/04. Component/Ani 4001")] static GameObject Ani4001() { return Ani(4001); }
+	[PrefabBuilder("05. Prefabs/04. Component/Ani 3001")] static GameObject Ani3001() { return Ani(3001); }
 	[PrefabBuilder("05. Prefabs/04. Component/Ani 10001")] static GameObject Ani10001() { return Ani(10001); }
 	[PrefabBuilder("05. Prefabs/04. Component/Ani 10003")] static GameObject Ani10003() { return Ani(10003); }
 
@@ -95,6 +99,25 @@ public static class StagePrefabs
 
 	[PrefabBuilder("05. Prefabs/04. Component/Damage")] static GameObject Damage() { return Component<BlockDamage>("Damage"); }
 	[PrefabBuilder("05. Prefabs/04. Component/Obstacle")] static GameObject Obstacle() { return Component<BlockComponent_NormalObstacleBlock>("Obstacle"); }
+	/// <summary>Dynamite on a block (e.g. "3[1010]"): it counts the turns down and blows the stage at zero.</summary>
+	[PrefabBuilder("05. Prefabs/04. Component/Dynamite")]
+	static GameObject Dynamite()
+	{
+		GameObject go = Component<BlockComponent_Dynamite>("Dynamite");
+		BlockComponent_Dynamite dynamite = go.GetComponent<BlockComponent_Dynamite>();
+		dynamite._countMin = dynamite._countMax = 3;
+		dynamite._uiCount = SceneKit.Label(go.transform, "Count");
+		return go;
+	}
+
+	/// <summary>The packman eats a block beside it each turn and leaves gravel where it was.</summary>
+	[PrefabBuilder("05. Prefabs/04. Component/Packman")]
+	static GameObject Packman()
+	{
+		GameObject go = Component<BlockComponent_MonsterPackman>("Packman");
+		go.GetComponent<BlockComponent_MonsterPackman>()._createBlocks = new string[] { "7" };
+		return go;
+	}
 	[PrefabBuilder("05. Prefabs/04. Component/Cover")] static GameObject Cover() { return Component<BlockComponent_CoverObstacleBlock>("Cover"); }
 	[PrefabBuilder("05. Prefabs/04. Component/Bomb_Horizon")] static GameObject BombH() { return Bomb<Bomb_Horizon>(2001); }
 	[PrefabBuilder("05. Prefabs/04. Component/Bomb_Vertical")] static GameObject BombV() { return Bomb<Bomb_Vertical>(2002); }

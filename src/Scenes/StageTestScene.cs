@@ -48,6 +48,7 @@ public static class StageTestScene
 		SceneKit.Child<ProductionPosition>(w, "ProductionPosition");
 		SceneKit.Child<BlockProductionPosition>(w, "BlockProductionPosition");
 		SceneKit.Child<Prodution_BuffPosition>(w, "BuffPosition");
+		StageMonsterPrefabs.AddToScene(w);
 
 		// the board
 		GameObject board = SceneKit.Child(w, "Board");
