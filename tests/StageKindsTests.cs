@@ -32,23 +32,8 @@ public class StageKindsTests : IDisposable
 	static BlockManager Board { get { return InstanceAvatar.Get<BlockManager>(); } }
 	static Block At(int x, int y) { return Board.GetBlock(x, y, 1); }
 
-	/// <summary>A touch drag from the block at cell "x,y" one cell on (dx, dy), then frames.</summary>
-	static void Drag(string cell, int dx, int dy, int frames = 150)
-	{
-		GameObject go = GameHost.Get(cell);
-		Vector2 p = Camera.main.WorldToScreenPoint(go.transform.position);
-		Input.SetTouch(p, TouchPhase.Began);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		Engine.Frame();
-		for (int i = 1; i <= 4; i++)
-		{
-			Input.SetTouch(p + new Vector2(dx, dy) * 95f * i / 4f, TouchPhase.Moved);
-			Engine.Frame();
-		}
-		Input.SetTouch(p + new Vector2(dx, dy) * 95f, TouchPhase.Ended);
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		Engine.Run(frames);
-	}
+	/// <summary>GameHost.Drag with time for the board to settle after the move.</summary>
+	static void Drag(string cell, int dx, int dy, int frames = 150) { GameHost.Drag(cell, dx, dy, frames); }
 
 	/// <summary>Waits for the match hint and makes the move it shows.</summary>
 	static void FollowHint()
@@ -324,6 +309,19 @@ public class StageKindsTests : IDisposable
 		Assert.Equal(0, Count(3004));
 		Assert.True(mission.IsMissionClear());
 		GameHost.RunUntil(() => null != GameHost.Find("Popup_IngameMissionClear"), 1500, "the clear popup");
+	}
+
+	[Fact]
+	public void TheItemMakeMissionCountsItsBlocks_TheTopCounterCountsDown()
+	{
+		ToStageFile(25);
+		StageMission mission = InstanceAvatar.Get<MissionManager>().StageMissionLIST[0];
+		Assert.Equal(StageMission.eMissionType.ItemCompleteInTurn, mission.MissionType);
+		Assert.Equal(2017, At(7, 7).Index);
+		Assert.Equal("5", GameHost.Text("Missions/Grid/0_000/Left"));
+		Drag("2,2", 1, 0, 250);
+		Assert.Equal(3, mission.GetCurrClearCount(2));
+		Assert.Equal("2", GameHost.Text("Missions/Grid/0_000/Left"));
 	}
 
 	// ---- no move left and nothing to shuffle ----

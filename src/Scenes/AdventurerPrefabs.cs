@@ -296,10 +296,7 @@ public static class AdventurerPrefabs
 	[PrefabBuilder("05. Prefabs/02. Adventurer/04. Time Warp direction")]
 	static GameObject TimeWarp()
 	{
-		UITimeWarp pop = new GameObject("04. Time Warp direction").AddComponent<UITimeWarp>();
-		SceneKit.Label(pop.transform, "Title", "Time warp!");
-		SceneKit.Button(pop.transform, "OK", pop, "OnClose", "OK");
-		return pop.gameObject;
+		return SceneKit.TitleOkPopup<UITimeWarp>("04. Time Warp direction", "Time warp!");
 	}
 
 	/// <summary>An exploring adventurer on the map (MapSectorManager.SetFieldAdventurer): its time or the

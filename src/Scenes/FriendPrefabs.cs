@@ -28,7 +28,7 @@ public static class FriendPrefabs
 	public static void AddToMapEditor(MapEditorUI ui)
 	{
 		ui._popupFriendMapList = FriendMapList(ui.transform);
-		ui._popupFriendStageStartPop = FriendStageStart(ui.transform);
+		ui._popupFriendStageStartPop = LobbyScene.StageStartPopup<Popup_FriendStageStartPop>(ui.transform, "Popup_FriendStageStartPop", "Title");
 		Popup_NotEnoughFriendShovel need = SceneKit.Child<Popup_NotEnoughFriendShovel>(ui.transform, "Popup_NotEnoughFriendShovel", false);
 		SceneKit.Label(need.transform, "Comment", "You need more shovels. One comes back every 30 minutes.");
 		need._uiRechargeShovelTime = SceneKit.Label(need.transform, "Time");
@@ -191,43 +191,5 @@ public static class FriendPrefabs
 		slot._playButton = SceneKit.Button(t, "Play", slot, "Play", "Play");
 		RowNamed(slot, slot._uiStageTitle, string.Empty);
 		return slot;
-	}
-
-	/// <summary>The start popup of a player's stage: title, owner, mission, time, power-ups, Start (a shovel) and Close.</summary>
-	static Popup_FriendStageStartPop FriendStageStart(Transform parent)
-	{
-		Popup_FriendStageStartPop pop = SceneKit.Child<Popup_FriendStageStartPop>(parent, "Popup_FriendStageStartPop", false);
-		Transform t = pop.transform;
-		pop._uiLevel = SceneKit.Label(t, "Level");
-		pop._uiStageNumber = SceneKit.Label(t, "Title");
-		pop._uiLabelUserName = SceneKit.Label(t, "Owner");
-		pop._uiMissionDesc = SceneKit.Label(t, "MissionDesc");
-		UIShowGameTime time = SceneKit.Child<UIShowGameTime>(t, "GameTime");
-		time._uiSprite = SceneKit.Sprite(time.transform, "Background");
-		time._uiTime = SceneKit.Label(time.transform, "Time");
-		time._uiComment = SceneKit.Label(time.transform, "Comment");
-		time._timeUiInfos = new UIShowGameTime.ShowGameTimeUIInfo[] { new UIShowGameTime.ShowGameTimeUIInfo(), new UIShowGameTime.ShowGameTimeUIInfo() };
-		time._timeUiInfos[1]._spriteName = "ingame_timeBG";
-		pop._showGameTime = time;
-		pop._uiScoreSprites = new UISprite[3];
-		for (int i = 0; i < pop._uiScoreSprites.Length; ++i)
-			pop._uiScoreSprites[i] = SceneKit.Sprite(t, "Stars" + (i + 1), "star" + (i + 1), false);
-		pop._goInvite = SceneKit.Child(t, "Invite", false);
-		pop._myRank = SceneKit.Child(t, "MyRank", false);
-		pop._uiGridFriendRank = SceneKit.Child<UIGrid>(t, "FriendRank");
-		pop._goFriendGrade = SceneKit.Child(t, "FriendGrade", false);
-		pop._goFacebookConnect = SceneKit.Child(t, "FacebookConnect");
-		UIPowerUpItemBuy powerUp = SceneKit.Child<UIPowerUpItemBuy>(t, "PowerUp");
-		powerUp._needBuyDia = SceneKit.Child(powerUp.transform, "NeedBuyDia", false);
-		powerUp._needBuyCoin = SceneKit.Child(powerUp.transform, "NeedBuyCoin", false);
-		ShopPrefabs.PowerUpBuy(powerUp);
-		LobbyPrefabs.PowerUps(powerUp);
-		MissionTopUI mission = SceneKit.Child<MissionTopUI>(t, "Mission");
-		mission.gameObject.AddComponent<UIPanel>();
-		mission._uiGrid = SceneKit.Child<UIGrid>(mission.transform, "Grid");
-		LobbyPrefabs.MissionSlots(mission);
-		SceneKit.Button(t, "Start", pop, "StageStart", "Start");
-		SceneKit.Button(t, "Close", pop, "OnClose", "Close");
-		return pop;
 	}
 }

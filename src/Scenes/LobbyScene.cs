@@ -18,10 +18,7 @@ public static class LobbyScene
 		new GameObject("LoadInfo").AddComponent<LoadInfo>();
 
 		Transform root = IntroScene.UIRoot().transform;
-		new GameObject("SoundManager").AddComponent<SoundManager>();
-		RenviliaDof dof = new GameObject("RenviliaDof").AddComponent<RenviliaDof>();
-		dof._shader = Shader.Find("Hidden/RenviliaDof");
-		dof._normalShader = Shader.Find("Unlit/Transparent Colored");
+		SceneKit.SoundAndBlur();
 
 		// the map
 		GameObject map = SceneKit.Child(root, "Map");
@@ -65,7 +62,7 @@ public static class LobbyScene
 		UIMgr ui = SceneKit.Child<UIMgr>(root, "UIMgr");
 		ui._popParent = SceneKit.Child(root, "Popups").transform;
 		ui._noticeParent = SceneKit.Child(root, "Notices").transform;
-		ui._main_stageStart_pop = StageStartPopup(ui._popParent);
+		ui._main_stageStart_pop = StageStartPopup<Popup_StageStart>(ui._popParent, "Popup_StageStart", "StageNumber");
 		Popup_NotEnoughPickAxe need = SceneKit.Child<Popup_NotEnoughPickAxe>(ui._popParent, "Popup_NotEnoughPickAxe", false);
 		need._uiRechargePickAxeTime = SceneKit.Label(need.transform, "Time");
 		SceneKit.Button(need.transform, "Shop", need, "GoShop", "Shop");
@@ -90,22 +87,20 @@ public static class LobbyScene
 		EditorPrefabs.AddToLobby(ui, menus);
 	}
 
-	/// <summary>The stage start popup (StageObject.SelectStage opens it): the stage's mission and time, the
-	/// player's stars, the power-ups, Start (StageStart) and Close.</summary>
-	static BasePopup StageStartPopup(Transform parent)
+	/// <summary>The stage start popup (StageObject.SelectStage opens it; FriendPrefabs builds the player-stage one,
+	/// which also names the stage's owner): the stage's mission and time, the player's stars, the power-ups,
+	/// Start (StageStart) and Close.</summary>
+	internal static T StageStartPopup<T>(Transform parent, string name, string numberName) where T : Popup_StageStart
 	{
-		Popup_StageStart pop = SceneKit.Child<Popup_StageStart>(parent, "Popup_StageStart", false);
+		T pop = SceneKit.Child<T>(parent, name, false);
 		Transform t = pop.transform;
 		pop._uiLevel = SceneKit.Label(t, "Level");
-		pop._uiStageNumber = SceneKit.Label(t, "StageNumber");
+		pop._uiStageNumber = SceneKit.Label(t, numberName);
+		Popup_FriendStageStartPop friendPop = pop as Popup_FriendStageStartPop;
+		if (friendPop != null)
+			friendPop._uiLabelUserName = SceneKit.Label(t, "Owner");
 		pop._uiMissionDesc = SceneKit.Label(t, "MissionDesc");
-		UIShowGameTime time = SceneKit.Child<UIShowGameTime>(t, "GameTime");
-		time._uiSprite = SceneKit.Sprite(time.transform, "Background");
-		time._uiTime = SceneKit.Label(time.transform, "Time");
-		time._uiComment = SceneKit.Label(time.transform, "Comment");
-		time._timeUiInfos = new UIShowGameTime.ShowGameTimeUIInfo[] { new UIShowGameTime.ShowGameTimeUIInfo(), new UIShowGameTime.ShowGameTimeUIInfo() };
-		time._timeUiInfos[1]._spriteName = "ingame_timeBG";
-		pop._showGameTime = time;
+		pop._showGameTime = SceneKit.GameTime(t, "GameTime", "Background", "Time", "Comment");
 		pop._uiScoreSprites = new UISprite[3];
 		for (int i = 0; i < pop._uiScoreSprites.Length; ++i)
 			pop._uiScoreSprites[i] = SceneKit.Sprite(t, "Stars" + (i + 1), "star" + (i + 1), false);

@@ -19,10 +19,7 @@ public static class MapToolScene
 		ePlayWork work = (ePlayWork.Tool == Singleton<GameInfo>.Instance.PlayWork) ? ePlayWork.Tool : ePlayWork.USER_MY_STAGE;
 		new GameObject("LoadInfo").AddComponent<LoadInfo>()._playWork = work;
 		Transform root = IntroScene.UIRoot().transform;
-		new GameObject("SoundManager").AddComponent<SoundManager>();
-		RenviliaDof dof = new GameObject("RenviliaDof").AddComponent<RenviliaDof>();
-		dof._shader = Shader.Find("Hidden/RenviliaDof");
-		dof._normalShader = Shader.Find("Unlit/Transparent Colored");
+		SceneKit.SoundAndBlur();
 
 		// the board
 		GameObject window = SceneKit.Child(root, "MapTool");

@@ -129,10 +129,7 @@ public static class OrePrefabs
 	[PrefabBuilder("05. Prefabs/13. OreStudy/05. Ore study Get Scientist")]
 	static GameObject GetScientist()
 	{
-		BasePopup pop = new GameObject("05. Ore study Get Scientist").AddComponent<BasePopup>();
-		SceneKit.Label(pop.transform, "Title", "A new scientist joins the lab!");
-		SceneKit.Button(pop.transform, "OK", pop, "OnClose", "OK");
-		return pop.gameObject;
+		return SceneKit.TitleOkPopup<BasePopup>("05. Ore study Get Scientist", "A new scientist joins the lab!");
 	}
 
 	[PrefabBuilder("05. Prefabs/13. OreStudy/07. Ore study complete")]

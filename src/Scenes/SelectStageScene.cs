@@ -15,10 +15,7 @@ public static class SelectStageScene
 	{
 		new GameObject("LoadInfo").AddComponent<LoadInfo>()._playWork = ePlayWork.Tool;
 		Transform root = IntroScene.UIRoot().transform;
-		new GameObject("SoundManager").AddComponent<SoundManager>();
-		RenviliaDof dof = new GameObject("RenviliaDof").AddComponent<RenviliaDof>();
-		dof._shader = Shader.Find("Hidden/RenviliaDof");
-		dof._normalShader = Shader.Find("Unlit/Transparent Colored");
+		SceneKit.SoundAndBlur();
 
 		Popup_SelectStage pop = SceneKit.Child<Popup_SelectStage>(root, "Popup_SelectStage", false);
 		pop._panel = SceneKit.Child<UIPanel>(pop.transform, "Stages");

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The monster blocks' prefabs (BlockInfo 3002-3005) and the mole's defence-fail production of the
-/// "StageTest" scene. Blank art: each "Ani N" shows a sprite "block_N" (StagePrefabs.Ani); the mole's Ani
+/// Prefabs of the monsters (BlockInfo 3002-3005), obstacles (1002-1009, 1011, 1041/1042, 2011, 2013), the item
+/// maker (2017), the slot link's passage, the adventurer buff direction, and the mole's defence-fail production of
+/// the "StageTest" scene. Blank art: each "Ani N" shows a sprite "block_N" (StagePrefabs.Ani); the mole's Ani
 /// holds the child it hides while stunned (BlockAni._goComponents[0]).
 /// 3002 stand (monster hunt by block: the hunt counter's hits play its hit and death), 3003 jumper
 /// (jumps onto a random ore each turn), 3004 mole (walks by path finding toward the last row; escaping
@@ -141,6 +142,25 @@ public static class StageMonsterPrefabs
 		creater._baseIndexes = new int[] { 6 };
 		creater._extendIndexes = new int[] { 0 };
 		creater._nextStepName = "BLOCK_MOVEFIND_BLOCK";
+		return go;
+	}
+
+	/// <summary>2017 item maker (item-make mission): its own counter is the integrated one; every mission block
+	/// that flies to it is a hit (the item's picture fills), MaxHP hits make the item.</summary>
+	[PrefabBuilder("05. Prefabs/04. Component/Ani 2017")] static GameObject Ani2017() { return StagePrefabs.AniOf(2017); }
+	[PrefabBuilder("05. Prefabs/04. Component/ItemMake")]
+	static GameObject ItemMake()
+	{
+		GameObject go = Component<BlockComponent_MissionItemMake>("ItemMake");
+		UIShowItemMake show = SceneKit.Child<UIShowItemMake>(go.transform, "Item");
+		show._uiBackLine = SceneKit.Sprite(show.transform, "Line");
+		show._uiBackItem = SceneKit.Sprite(show.transform, "Back");
+		show._uiFrontItem = SceneKit.Sprite(show.transform, "Front");
+		MissionCounter counter = show.gameObject.AddComponent<MissionCounter>();
+		counter._intergration = MissionCounter.eMissionIntergration.INTERGRATION;
+		counter._isSliderAnimation = false;
+		counter._format = "{0}";
+		counter._uiLabelMissionCounters = new UILabel[] { SceneKit.Label(show.transform, "Left") };
 		return go;
 	}
 

@@ -237,13 +237,7 @@ public static class StageTestScene
 	static StageTimeUI TimeUI(Transform top, GameObject stage)
 	{
 		StageTimeUI time = stage.AddComponent<StageTimeUI>();
-		UIShowGameTime show = SceneKit.Child<UIShowGameTime>(top, "Turns");
-		show._uiSprite = SceneKit.Sprite(show.transform, "Icon");
-		show._uiTime = SceneKit.Label(show.transform, "Value");
-		show._uiComment = SceneKit.Label(show.transform, "Unit");
-		show._timeUiInfos = new UIShowGameTime.ShowGameTimeUIInfo[] { new UIShowGameTime.ShowGameTimeUIInfo(), new UIShowGameTime.ShowGameTimeUIInfo() };
-		show._timeUiInfos[1]._spriteName = "ingame_timeBG";
-		time._showGameTime = show;
+		time._showGameTime = SceneKit.GameTime(top, "Turns", "Icon", "Value", "Unit");
 		return time;
 	}
 
@@ -306,18 +300,7 @@ public static class StageTestScene
 	static Animation Anim(GameObject go, string clip, float length, string eventName, bool loop = false)
 	{
 		Animation ani = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
-		AnimationClip c = new AnimationClip();
-		c.name = clip;
-		c.length = length;
-		c.wrapMode = loop ? WrapMode.Loop : WrapMode.Once;
-		if (null != eventName)
-		{
-			AnimationEvent e = new AnimationEvent();
-			e.functionName = eventName;
-			e.time = length;
-			c.AddEvent(e);
-		}
-		ani.AddClip(c, clip);
+		StagePrefabs.AddClip(ani, clip, length, eventName, loop);
 		return ani;
 	}
 
