@@ -15,7 +15,7 @@ public class BlockComponent_MissionItemMake : BlockComponent
 
     protected override void Start()
     {
-        myBlock.IdleAniName = _idleAnimationName;
+        Reset(); myBlock.IdleAniName = _idleAnimationName;
         myBlock.SetAni(_idleAnimationName);
     }
 

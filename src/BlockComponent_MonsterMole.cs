@@ -137,6 +137,10 @@ public class BlockComponent_MonsterMole : BlockComponent_Monster
                     nearPath = pathList[0];
                 }
             }
+            // The chosen step leaves the kept path once the search is over (in the loop it emptied a
+            // one-step path, so the next column's path replaced the nearest one).
+            if (null != nearPath && pathList[0] == nearPath)
+                pathList.RemoveAt(0);
         }
 
         // Waits one frame before acting on the chosen step.

@@ -223,9 +223,9 @@ public class MCFakeServer : Singleton<MCFakeServer>
 		XmlBaseDoc goods = Xml("ShopGoods");
 		Recv_BuyShopGoods r = new Recv_BuyShopGoods();
 		r.goodsIndex = p.goodsIndex;
-		// real-money goods are given only for a store receipt the web server verifies (online); none reaches
-		// the offline server, so it gives none of them
-		if("0" != goods.GetString(p.goodsIndex, "Inapp"))
+		// real-money goods are given only for a store receipt the web server has verified (online, where
+		// ItemBuyManager asks for them after the check); offline no receipt is checked, so none is given
+		if("0" != goods.GetString(p.goodsIndex, "Inapp") && !Singleton<NetConfig>.Instance.IsOnline)
 		{
 			r.error = ErrorRefused;
 		}

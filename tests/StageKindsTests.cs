@@ -102,6 +102,13 @@ public class StageKindsTests : IDisposable
 		Assert.Equal(2, boss.HP);
 		Assert.Equal(1, mission.GetCurrClearCount(3005));
 		Assert.NotEqual(4, boss.X);
+		// no block flies for a hit: the boss's top counter follows the mission (3 to 2)
+		GameHost.RunUntil(() => "2" == GameHost.Text("Missions/Grid/0_000/Left"), 100, "the boss counter at 2");
+	}
+
+	static int Field(object o, string name)
+	{
+		return (int)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
 	}
 
 	[Fact]
@@ -110,8 +117,17 @@ public class StageKindsTests : IDisposable
 		ToStageFile(13);
 		Assert.Equal(3002, At(7, 7).Index);
 		StageMission mission = InstanceAvatar.Get<MissionManager>().StageMissionLIST[0];
+		// one integrated top slot, showing the stand, counts all the blocks (5, the stand's HP)
+		MissionCounter hunt = InstanceAvatar.Get<MissionCountDirector>().IntergrationCounter;
+		Assert.Equal("0_000", hunt.name);
+		Assert.Equal(3002, hunt.GetComponentInChildren<Block>().Index);
+		Assert.Equal("5", GameHost.Text("Missions/Grid/0_000/Left"));
+		BlockComponent_MonsterStand stand = At(7, 7).GetComponentInChildren<BlockComponent_MonsterStand>();
 		Drag("2,2", 1, 0);
 		Assert.Equal(3, mission.GetCurrClearCount(2));
+		// the three 2s fly to it: it counts them, and each count is a hit of the stand (HP 5 to 2)
+		Assert.Equal("2", GameHost.Text("Missions/Grid/0_000/Left"));
+		Assert.Equal(2, Field(stand, "_hpCount"));
 		// the stand is not a walking monster: the monster manager does not hold it, matches do not move it
 		Assert.False(InstanceAvatar.Get<MonsterManager>().hasMonsters);
 		Assert.Equal(3002, At(7, 7).Index);
@@ -319,9 +335,15 @@ public class StageKindsTests : IDisposable
 		Assert.Equal(StageMission.eMissionType.ItemCompleteInTurn, mission.MissionType);
 		Assert.Equal(2017, At(7, 7).Index);
 		Assert.Equal("5", GameHost.Text("Missions/Grid/0_000/Left"));
+		// the item maker's own counter is the integrated one (MaxHP 5): the blocks fly to it
+		BlockComponent_MissionItemMake maker = At(7, 7).GetComponentInChildren<BlockComponent_MissionItemMake>();
+		MissionCounter counter = InstanceAvatar.Get<MissionCountDirector>().IntergrationCounter;
+		Assert.Same(At(7, 7), NGUITools.FindInParents<Block>(counter.gameObject));
 		Drag("2,2", 1, 0, 250);
 		Assert.Equal(3, mission.GetCurrClearCount(2));
 		Assert.Equal("2", GameHost.Text("Missions/Grid/0_000/Left"));
+		Assert.Equal("2", counter._uiLabelMissionCounters[0].text);
+		Assert.Equal(3, Field(maker, "_hitCount"));
 	}
 
 	// ---- no move left and nothing to shuffle ----

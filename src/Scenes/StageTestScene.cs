@@ -141,6 +141,15 @@ public static class StageTestScene
 		show._nextStepName = "START_ITEM";
 		show._objShowMission = SceneKit.Child(w, "ShowMission", false);
 		SceneKit.Label(show._objShowMission.transform, "Label", "MISSION");
+		// the mission guide: what the mission asks, the turns or seconds, and a slot per target, whose counters it
+		// registers with the director (the targets the cleared blocks fly for, also when the top slot is integrated)
+		ShowStartMissionUI guide = show._objShowMission.AddComponent<ShowStartMissionUI>();
+		guide._uiMissionLabel = show._objShowMission.GetComponentInChildren<UILabel>(true);
+		guide._showGameTime = SceneKit.GameTime(show._objShowMission.transform, "Limit", "Icon", "Value", "Unit");
+		MissionTopUI goals = SceneKit.Child<MissionTopUI>(show._objShowMission.transform, "Goals");
+		goals.gameObject.AddComponent<UIPanel>();
+		goals._uiGrid = SceneKit.Child<UIGrid>(goals.transform, "Grid");
+		LobbyPrefabs.MissionSlots(goals);
 		show._startPlayTween = Tween(show._objShowMission, show, "ShowEnd", 1f);
 		show._endPlayTween = Tween(show._objShowMission, show, "DirectEnd", 0.3f);
 		StepStartingItem item = Step<StepStartingItem>(s, "START_ITEM");
@@ -217,6 +226,17 @@ public static class StageTestScene
 			ui._missionSlotInfos[i]._missionType = (StageMission.eMissionType)types.GetValue(i);
 			ui._missionSlotInfos[i]._missionSlot = slot;
 		}
+		// the hunt by blocks: one integrated slot showing the monster (AddData), the director's integrated counter;
+		// the blocks fly to it and its count calls the stand's hit (BlockComponent_MonsterStand.ConnectCallBack)
+		MissionTopUI.MissionSlotInfo hunt = ui._missionSlotInfos[(int)StageMission.eMissionType.CollectBlockMonsterHunt];
+		hunt._isIntegration = true;
+		hunt._missionSlot = MissionSlot(templates);
+		hunt._missionSlot.GetComponent<MissionCounter>()._intergration = MissionCounter.eMissionIntergration.INTERGRATION;
+		// the boss's hits fly no block: its counter follows the mission's count itself (auto count)
+		MissionCounter boss = MissionSlot(templates).GetComponent<MissionCounter>();
+		boss._isAutoCount = true;
+		boss._isSliderAnimation = true;
+		ui._missionSlotInfos[(int)StageMission.eMissionType.LandMonsterHuntByBomb]._missionSlot = boss.gameObject;
 		return ui;
 	}
 
