@@ -132,8 +132,8 @@ public enum eBuildType { }
 // ---- adventurers, ores, achievements, promotions ----
 
 /// <summary>IDLE, DO, COMPLETE, EQUIP are the ints UIAdventurerSelect's buttons 0-2 and UIAdventurerState's
-/// four state objects are indexed by; NONE an empty slot, MAX "not shown yet".</summary>
-public enum eAdventureState { NONE = -1, IDLE = 0, DO = 1, COMPLETE = 2, EQUIP = 3, MAX }
+/// four state objects are indexed by; NONE is IDLE's value (back from exploring: the explore slots hide), MAX "not shown yet".</summary>
+public enum eAdventureState { NONE = 0, IDLE = 0, DO = 1, COMPLETE = 2, EQUIP = 3, MAX }
 
 public enum eAdventureGrade { NONE }
 

@@ -8,12 +8,12 @@ public class UIExploreAdventurer : UIAdventurerBase
 
     /// <summary>
     /// Polls the adventurer every frame. Assumes GetAdventurer returns non-null for the shown _id;
-    /// once it has no field slot (Pos < 0) the slot clears its ID and hides itself.
+    /// on NONE the slot clears its ID and hides itself.
     /// </summary>
     protected override void Update()	//tick 마다 호출
 	{
 		Adventurer advent = AdventurerManager.Instance.GetAdventurer(_id);
-		if(advent.Pos < 0)
+		if(advent.State == eAdventureState.NONE)
 		{
 			ID = 0;
             _uiLabelRemainTime.enabled = false;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Field version of the explore slot: also shows random voiced lines, and destroys itself rather
-/// than hiding when the adventurer is back (no field slot).
+/// than hiding when the adventurer returns to NONE.
 /// </summary>
 public class UIFieldAdventurer : UIExploreAdventurer
 {
@@ -23,7 +23,7 @@ public class UIFieldAdventurer : UIExploreAdventurer
 	{
 		ShowMent();
 		Adventurer advent = AdventurerManager.Instance.GetAdventurer(_id);
-		if(advent.Pos < 0)
+		if(advent.State == eAdventureState.NONE)
 		{
 			ID = 0;
 			_uiLabelRemainTime.enabled = false;

@@ -52,6 +52,7 @@ public class UIMail : MonoBehaviour {
         // Mail types with no case here leave the item labels as they were.
         switch (mail.mailType)
         {
+            case eMailType.SYSTEM:
             case eMailType.ITEM:
                 XmlBaseDoc itempDoc = Singleton<XmlManager>.Instance.GetXml("Item");
                 // The name column is picked by language: "Name" plus Langshort.

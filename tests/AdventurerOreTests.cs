@@ -44,7 +44,7 @@ public class AdventurerOreTests : IDisposable
 	// ---- adventurers ----
 
 	[Fact]
-	public void ShopShowsThreeCardsThatRefreshOnTime_BuyingTakesCoinsOrGems_TooFewCoinsOpensTheCoinPopup()
+	public void ShopShowsThreeCardsThatRefreshOnTimeOrOnNewCards_BuyingTakesCoinsOrGemsOnce_TooFewCoinsOpensTheCoinPopup()
 	{
 		ToLobby();
 		Click("Adventurers");
@@ -60,6 +60,10 @@ public class AdventurerOreTests : IDisposable
 		Engine.Run(3);
 		Assert.True(SetTimer.GetRemainTime(Adventurers.AdventurerShopTime) > 3500);
 		Assert.Equal(3, Find("Cards").GetComponentsInChildren<UIBuyAdventurer>().Length);
+		GameObject card0 = Find("Cards/0");
+		Click("NewCards");
+		Assert.NotSame(card0, Find("Cards/0"));
+		Assert.Equal(Adventurers.CurrShopAdventurers, Find("Cards").GetComponentsInChildren<UIBuyAdventurer>().Select(c => c.ID));
 
 		// a shop of the coin cards 1001 (500) and 1004 (800) and the gem card 1003 (5), as a save would hold
 		Click("CloseShop");
@@ -80,13 +84,14 @@ public class AdventurerOreTests : IDisposable
 		Click(Card(1003));
 		Assert.NotNull(Adventurers.GetAdventurer(1003));
 		Assert.Equal(30 - 5, Info.Cash);
+		Assert.Null(Card(1003));	// owned: no Buy on its card
 	}
 
 	static GameObject Card(int id)
 	{
 		foreach (UIBuyAdventurer card in Find("Cards").GetComponentsInChildren<UIBuyAdventurer>())
 			if (card.ID == id)
-				return card.transform.Find("Buy").gameObject;
+				return Find("Buy", card.gameObject);
 		return null;
 	}
 

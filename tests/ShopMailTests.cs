@@ -105,6 +105,10 @@ public class ShopMailTests : IDisposable
 		ToLobby();
 		Click("LowerMenus/Post");
 		Assert.Equal("6/50", Text("PostUI(Clone)/PostCount"));
+		GameObject gift = Find("Grid/0000001893801600000");	// the team's gift (SYSTEM): shown as an item mail
+		Assert.Equal("Gem", Text("ItemName", gift));
+		Assert.Equal("X3", Text("ItemCount", gift));
+		Assert.Equal("icon_dia", Find("Icon", gift).GetComponent<UISprite>().spriteName);
 
 		Click("Grid/0000001893456000000/Receive");	// a pickaxe from Digger
 		Assert.Equal("1 pickaxes", Text("Get Item direction(Clone)/Grid/0/Count"));
@@ -154,7 +158,7 @@ public class ShopMailTests : IDisposable
 	// ---- achievements ----
 
 	[Fact]
-	public void AchievementCountedBySpendingIsClaimedOnce()
+	public void AchievementCountedBySpendingIsClaimedOnce_AdventurerAndOreAchievementsNameWhatCountsThem()
 	{
 		ToLobby();
 		AchievementManager achievements = Singleton<AchievementManager>.Instance;
@@ -178,12 +182,25 @@ public class ShopMailTests : IDisposable
 		Assert.Equal(35, Info.Cash);
 		Assert.Null(Find("Grid/0_00002001"));
 		Assert.NotNull(Find("Grid/1_00002002"));
+		Assert.StartsWith("Send adventurers exploring", Text("Grid/1_00031001/SubTitle"));	// UIAdventurerSelect.GoExplore counts it
+		Assert.StartsWith("Combine adventurers", Text("Grid/1_00032001/SubTitle"));	// Popup_AdventurerCombine
+		Assert.StartsWith("Start an ore research", Text("Grid/1_00033001/SubTitle"));	// UIOreSelect, the research started
 
 		// claimed again (as a second request would): refused, nothing more given
 		object answer = null;
 		MCSendPacket.Instance.SendRecieveAchieveReward(achievements.GetAchievement(2001), o => answer = o);
 		Assert.NotEqual(0, ((Recv_RecieveAchieveReward)answer).error);
 		Assert.Equal(35, Info.Cash);
+	}
+
+	[Fact]
+	public void AFriendsPickaxeMailNamesThePickaxe()
+	{
+		ToLobby();
+		Mail sent = Mail.CreateMail("FakeUser01", "Digger", Info.MyUser.UserID, eMailType.ITEM, string.Empty, 1000003, 1, "[post] 1010", Mail.ExpiredTime(), Static._createMailIdenty);
+		Mail.Parsing(new[] { new stMail { id = "gift1", sender = "FakeUser01", message = sent.ToJson() } });	// as the online mail list brings it
+		Click("LowerMenus/Post");
+		Assert.Equal("A pickaxe from your friend!", Text("Message", Find(string.Format("Grid/{0:0000000000000000000}", sent.expiredTime))));
 	}
 
 	[Fact]

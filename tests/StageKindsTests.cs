@@ -196,7 +196,7 @@ public class StageKindsTests : IDisposable
 		Engine.Run(20);
 		GameHost.Click("OpenShop");
 		Engine.Run(20);
-		GameHost.Click("UI Root/Popups/AdventurerUI(Clone)/Popup_AdventurerShop/Cards/2/Buy");
+		GameHost.Click("UI Root/Popups/AdventurerUI(Clone)/Popup_AdventurerShop/Cards/2/PriceGems/Buy");
 		Engine.Run(20);
 		GameHost.Click("OK");
 		GameHost.Click("CloseShop");

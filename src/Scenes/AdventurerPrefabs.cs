@@ -216,16 +216,18 @@ public static class AdventurerPrefabs
 		SceneKit.Button(pop._uiLabelDirtCoin.transform, "BuyCoins", pop, "BuyDirtCoin", "+");
 		SceneKit.Button(pop._uiLabelDiaCoin.transform, "BuyGems", pop, "BuyDiaCoin", "+");
 		pop._uiNewCardRefreshTime = SceneKit.Label(t, "RefreshTime");
+		SceneKit.Button(t, "NewCards", pop, "BuyNewCardRefresh", "New cards");
 		pop._uiGridBuyAdventurer = SceneKit.Child<UIGrid>(t, "Cards");
 
 		UIBuyAdventurer card = Adventurer(SceneKit.Child<UIBuyAdventurer>(Templates(t), "Card"));
 		card._goBuyCoinObject = SceneKit.Child(card.transform, "PriceCoins", false);
 		SceneKit.Label(card._goBuyCoinObject.transform, "Price");
+		SceneKit.Button(card._goBuyCoinObject.transform, "Buy", card, "Buy", "Buy");
 		card._goBuyDiaObject = SceneKit.Child(card.transform, "PriceGems", false);
 		SceneKit.Label(card._goBuyDiaObject.transform, "Price");
+		SceneKit.Button(card._goBuyDiaObject.transform, "Buy", card, "Buy", "Buy");
 		card._goBuyState = SceneKit.Child(card.transform, "State", false);
 		SceneKit.Label(card._goBuyState.transform, "Text");
-		SceneKit.Button(card.transform, "Buy", card, "Buy", "Buy");
 		SceneKit.Button(card.transform, "Show", card, "ShowAdventurerInfo", "Show");
 		pop._goBuyAdventurer = card.gameObject;
 
