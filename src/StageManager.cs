@@ -161,15 +161,16 @@ public class StageManager : MonoBehaviour
 	{
 		if (false == _isPlaying || StageComplete || eGameTimeType.TIME != _timeType)
 			return;
-		if (0f >= _timeUI.Time)
-			return;
-
-		_timeUI.Time -= Time.deltaTime;
 		if (0f < _timeUI.Time)
-			return;
+		{
+			_timeUI.Time -= Time.deltaTime;
+			if (0f < _timeUI.Time)
+				return;
+			_timeUI.Time = 0f;
+		}
 
-		// Time is up: the player's turn ends at once; a running turn ends through TurnCheck.
-		_timeUI.Time = 0f;
+		// Time is up: the stage fails as soon as the player's input step is back (also after an item
+		// window); a running turn ends through TurnCheck.
 		TurnStep curr = GetCurrStep;
 		if (null != curr && curr._isUnderControll)
 		{
@@ -488,8 +489,14 @@ public class StageManager : MonoBehaviour
 		StageBossMonster = null;
 	}
 
+	/// <summary>
+	/// Each turn before the clear check: a score mission (GetScore, its goal under target 0) counts the
+	/// stage score so far; the top counters follow.
+	/// </summary>
 	public void OnMissionCount()
 	{
+		MissionManager missionMgr = InstanceAvatar.Get<MissionManager>();
+		missionMgr.Count(StageMission.eMissionType.GetScore, 0, GameScore - missionMgr.GetCurrClearCount(0));
 		if (null != _missionTopUI)
 			_missionTopUI.OnMissionCount();
 	}
@@ -614,10 +621,13 @@ public class StageManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The result popup, which sends the clear to the server.
+	/// The result popup, which sends the clear to the server; the score up power-up (1002) multiplies
+	/// the result score first.
 	/// </summary>
 	public void ShowSuccessInfo()
 	{
+		if (0f < BuffManager.Instance.StageResultScoreMulti)
+			_gameScore = (int)(_gameScore * BuffManager.Instance.StageResultScoreMulti);
 		if (null != _popupMissionClear)
 			_popupMissionClear.OnWindow();
 	}

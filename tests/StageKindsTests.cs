@@ -346,6 +346,20 @@ public class StageKindsTests : IDisposable
 		Assert.Equal(3, Field(maker, "_hitCount"));
 	}
 
+	[Fact]
+	public void AScoreMissionCountsTheStageScore_TheStageClearsAtItsTarget()
+	{
+		ToStageFile(26);
+		Assert.Equal(StageMission.eMissionType.GetScore, InstanceAvatar.Get<MissionManager>().StageMissionLIST[0].MissionType);
+		Assert.Equal("100", GameHost.Text("Missions/Grid/0_000/Left"));
+		// 60 points a line of three: 40 left, then the target is reached
+		Drag("2,2", 1, 0);
+		Assert.Equal("40", GameHost.Text("Missions/Grid/0_000/Left"));
+		Drag("4,5", 1, 0);
+		Assert.True(GameHost.Active("Missions/Grid/0_000/Done"));
+		GameHost.RunUntil(() => null != GameHost.Find("Popup_IngameMissionClear"), 1500, "the clear popup");
+	}
+
 	// ---- no move left and nothing to shuffle ----
 
 	[Fact]

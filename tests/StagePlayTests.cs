@@ -219,6 +219,18 @@ public class StagePlayTests : IDisposable
 	}
 
 	[Fact]
+	public void TimeRunningOutWhileTheItemWindowIsOpenFailsTheStageWhenItCloses()
+	{
+		ClearStage3();
+		Click("Item 1010");
+		Engine.Run(400);
+		Assert.Equal("0", Text("Turns/Value"));
+		Click("Cancel");
+		RunUntil(() => null != Find("Popup_IngameMissionFailWait"), 30);
+		Assert.Equal("STAGE_MISSION_FAIL", Step());
+	}
+
+	[Fact]
 	public void OptionsPauseTheStage_SoundSwitchesOff_RestartAndGiveUp()
 	{
 		ToStage(3);
@@ -371,6 +383,25 @@ public class StagePlayTests : IDisposable
 		Assert.Equal("13", Text("Turns/Value"));
 		Assert.Contains("[200", Rows());
 		Assert.Equal(extraTurns - 1, Singleton<UserInfoManager>.Instance.MyUser.GetItem(1001));
+	}
+
+	[Fact]
+	public void TheScoreUpPowerUpMultipliesTheClearScore()
+	{
+		Start();
+		ToLobby();
+		Click("3");
+		Click("Item1002");
+		Click("Buy1");
+		Click("Item1002");
+		Click("Start");
+		RunUntil(() => null != InstanceAvatar.Get<StageManager>() && "USER_INPUT" == Step(), 400);
+		Drag("2,2", 1, 0);
+		Drag("4,5", 1, 0, 30);
+		RunUntil(() => null != Find("Popup_IngameMissionClear"), 1500);
+		Engine.Run(90);
+		// 1,850 without it; Item.xml 1002 EffectValue 150 (%)
+		Assert.Equal("2,775", Text("Popup_IngameMissionClear/Score"));
 	}
 
 	[Fact]

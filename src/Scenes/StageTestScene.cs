@@ -232,11 +232,12 @@ public static class StageTestScene
 		hunt._isIntegration = true;
 		hunt._missionSlot = MissionSlot(templates);
 		hunt._missionSlot.GetComponent<MissionCounter>()._intergration = MissionCounter.eMissionIntergration.INTERGRATION;
-		// the boss's hits fly no block: its counter follows the mission's count itself (auto count)
+		// the boss's hits and the score fly no block: their counter follows the mission's count itself (auto count)
 		MissionCounter boss = MissionSlot(templates).GetComponent<MissionCounter>();
 		boss._isAutoCount = true;
 		boss._isSliderAnimation = true;
 		ui._missionSlotInfos[(int)StageMission.eMissionType.LandMonsterHuntByBomb]._missionSlot = boss.gameObject;
+		ui._missionSlotInfos[(int)StageMission.eMissionType.GetScore]._missionSlot = boss.gameObject;
 		return ui;
 	}
 
