@@ -162,15 +162,13 @@ public class StageManager : MonoBehaviour
 		if (false == _isPlaying || StageComplete || eGameTimeType.TIME != _timeType)
 			return;
 		if (0f < _timeUI.Time)
-		{
 			_timeUI.Time -= Time.deltaTime;
-			if (0f < _timeUI.Time)
-				return;
-			_timeUI.Time = 0f;
-		}
+		if (0f < _timeUI.Time)
+			return;
 
 		// Time is up: the stage fails as soon as the player's input step is back (also after an item
 		// window); a running turn ends through TurnCheck.
+		_timeUI.Time = 0f;
 		TurnStep curr = GetCurrStep;
 		if (null != curr && curr._isUnderControll)
 		{
