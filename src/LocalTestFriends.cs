@@ -5,7 +5,8 @@ using UnityEngine;
 /// Offline, the local test players (MCFakeData) stand in for the friends' own devices: a friend the
 /// player asked to help open the next episode (User._sendedEpisodeReqUserLIST) answers after
 /// _answerSeconds with an EPISODE_RESP mail, as the friend's post box does on receiving the request
-/// (Popup_Post). A friend answers once: not when the player already has that help or its answer.
+/// (Popup_Post). A friend answers once: not when the player already has that help or its answer, nor once
+/// its answer was received (the saved User._removedMailLIST keeps the answer's id, refused or not).
 /// </summary>
 public class LocalTestFriends : MonoBehaviour
 {
@@ -19,7 +20,8 @@ public class LocalTestFriends : MonoBehaviour
 		foreach(string id in my._sendedEpisodeReqUserLIST)
 		{
 			User friend = MCFakeData.Instance.GetUser(id);
-			if(null == friend || my._episodeHelps.Contains(id) || HasAnswer(my, id))
+			string answerID = id + "@episode" + (my.Episode + 1);
+			if(null == friend || my._episodeHelps.Contains(id) || HasAnswer(my, id) || my._removedMailLIST.Contains(answerID))
 			{
 				continue;
 			}
@@ -36,7 +38,7 @@ public class LocalTestFriends : MonoBehaviour
 			}
 
 			_askedTimes[id] = float.MaxValue;
-			Mail reply = Mail.CreateMail(friend.UserID, friend.NickName, my.UserID, eMailType.EPISODE_RESP, string.Empty,
+			Mail reply = Mail.CreateMail(friend.UserID, friend.NickName, my.UserID, eMailType.EPISODE_RESP, answerID,
 			                             my.Episode + 1, 0, "Episode", Mail.ExpiredTime(), Static._createMailIdenty);
 			MCSendPacket.Instance.SendCreateMail(reply, null);
 		}

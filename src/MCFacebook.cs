@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Facebook;
 using UnityEngine;
 
@@ -87,17 +88,22 @@ public class MCFacebook : MonoSingleton<MCFacebook>
 		FacebookSdk.GetFriends(start, limit, (friends) =>
 		{
 			int count = (friends == null) ? 0 : friends.Count;
+			string[] ids = new string[count];
 			for(int i = 0; i < count; i++)
 			{
 				Singleton<UserInfoManager>.Instance.AddFBUser(friends[i].id, friends[i].name, friends[i].pictureUrl);
-				AddGameUser(friends[i].id);
+				ids[i] = friends[i].id;
 			}
-			// the friends' places on the map (last cleared stages), once the list is complete
-			if(count < limit)
-				Singleton<FriendEpisode>.Instance.Update();
-			callback(count);
-			if(count < limit)
-				ResultCallback(friends != null);
+			// answered once the friends' game records are in (online: after the server's lookup)
+			AddGameUsers(ids, () =>
+			{
+				// the friends' places on the map (last cleared stages), once the list is complete
+				if(count < limit)
+					Singleton<FriendEpisode>.Instance.Update();
+				callback(count);
+				if(count < limit)
+					ResultCallback(friends != null);
+			});
 		});
 	}
 
@@ -130,14 +136,14 @@ public class MCFacebook : MonoSingleton<MCFacebook>
 		}
 	}
 
-	// The game's record of a Facebook friend (offline: the local test player with that id; online: the server's account) joins the
-	// known users, as the friend list and the map need it.
-	protected void AddGameUser(string facebookId)
+	// The game's records of the Facebook friends (offline: the local test players with those ids; online: the server's accounts)
+	// join the known users and the player's friends (MyUser._friendLIST, which the stage ranking reads), then done runs.
+	protected void AddGameUsers(string[] facebookIds, Static.function done)
 	{
 		if(Singleton<NetConfig>.Instance.IsOnline)
 		{
-			// online: the friend's account on the game server, found by the Facebook id
-			MCSendPacket.Instance.SendFindUser(new string[] { facebookId }, (o) =>
+			// online: the friends' accounts on the game server, found by the Facebook ids
+			MCSendPacket.Instance.SendFindUser(facebookIds, (o) =>
 			{
 				respFindUser resp = o as respFindUser;
 				for(int i = 0; resp != null && resp.datas != null && i < resp.datas.Length; i++)
@@ -145,13 +151,26 @@ public class MCFacebook : MonoSingleton<MCFacebook>
 					User friend = new User();
 					friend.Init(false);
 					friend.AnalisysBaseData(resp.datas[i]);
-					Singleton<UserInfoManager>.Instance.AddUser(friend);
+					AddFriend(friend);
 				}
+				done();
 			});
 			return;
 		}
-		User user = MCFakeData.Instance.allUserLIST.Find(u => u.BaseData.facebookId == facebookId);
-		if(user != null)
-			Singleton<UserInfoManager>.Instance.AddUser(user);
+		foreach(string facebookId in facebookIds)
+		{
+			User user = MCFakeData.Instance.allUserLIST.Find(u => u.BaseData.facebookId == facebookId);
+			if(user != null)
+				AddFriend(user);
+		}
+		done();
+	}
+
+	protected void AddFriend(User user)
+	{
+		Singleton<UserInfoManager>.Instance.AddUser(user);
+		List<string> friends = Singleton<UserInfoManager>.Instance.MyUser._friendLIST;
+		if(!friends.Contains(user.UserID))
+			friends.Add(user.UserID);
 	}
 }

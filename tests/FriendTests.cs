@@ -142,6 +142,20 @@ public class FriendTests : IDisposable
 		Assert.Equal("Rocky", Text("UI Root/Map/Episodes/map 0002/Objects/6/FriendPos/UserSlot(Clone)/Name"));
 	}
 
+	[Fact]
+	public void TheStageStartPopupRanksThePlayerAmongTheFriends()
+	{
+		SignedIn();
+		Click(Lobby + "Popup_FriendList/Close");
+		Click("1");
+		Engine.Run(30);
+		string pop = Lobby + "Popup_StageStart/";
+		Assert.Equal("Pebble", Text(pop + "FriendRank/Rank 1/Name"));
+		Assert.Equal("1,750", Text(pop + "FriendRank/Rank 1/Score"));
+		Assert.Equal("Digger", Text(pop + "FriendRank/Rank 4/Name"));
+		Assert.Equal("5", Text(pop + "MyRank/StageMyRank/Rank"));
+	}
+
 	// ---- episode help ----
 
 	[Fact]
@@ -168,6 +182,25 @@ public class FriendTests : IDisposable
 		Click("ReceiveAll");
 		Assert.Subset(new HashSet<string>(Me._episodeHelps), new HashSet<string> { "FakeUser01", "FakeUser02", "FakeUser03" });
 		Assert.Equal(3, Me._episodeHelps.Count);
+	}
+
+	[Fact]
+	public void ARefusedHelpIsNotAnsweredAgainOnTheNextStart()
+	{
+		SignedIn("AskFriends");
+		foreach (string friend in new[] { "Digger", "Rocky", "Goldie" })
+			Click(Lobby + "Popup_ReqEpisodeFriend/Scroll/Grid/Friend " + friend + "/Ask");
+		Click(Lobby + "Popup_ReqEpisodeFriend/Close");
+		Engine.Run(100);
+		Click("Post");
+		Click("ReceiveAll");	// with the test mailbox's answer from Pebble, one is refused (15062)
+		Assert.Equal(3, Me._episodeHelps.Count);
+		Click(Lobby + "PostUI(Clone)/Close");	// the save is written
+
+		Start();
+		ToLobby();
+		Engine.Run(100);
+		Assert.Empty(Me._mailLIST.FindAll(m => m.mailType == eMailType.EPISODE_RESP));
 	}
 
 	// ---- the friends' stages ----

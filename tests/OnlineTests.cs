@@ -178,6 +178,17 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
+	public void FacebookSignIn_TheFirstFriendListHoldsTheFriendsServerAccount()
+	{
+		Start();
+		ToLobby();
+		Click("Friends", Find("LowerMenus"));
+		Click("OK", Find("MessageBox(Clone)"));
+		RunUntil(() => Find("Popup_FriendList") != null, 300, "the friend list");
+		Assert.Equal("Digger", Text("Name", Find("Friend Digger")));
+	}
+
+	[Fact]
 	public void Payment_RealMoneyGood_IsUnpaid_NothingGranted()
 	{
 		Start();

@@ -106,7 +106,13 @@ public static class LobbyScene
 			pop._uiScoreSprites[i] = SceneKit.Sprite(t, "Stars" + (i + 1), "star" + (i + 1), false);
 		pop._goInvite = SceneKit.Child(t, "Invite", false);
 		pop._myRank = SceneKit.Child(t, "MyRank", false);
+		StageMyRank myRank = RankSlot<StageMyRank>(pop._myRank.transform, "StageMyRank", true);
+		myRank._uiLabelRank = SceneKit.Label(myRank.transform, "Rank");
 		pop._uiGridFriendRank = SceneKit.Child<UIGrid>(t, "FriendRank");
+		// the rows SetRank fills: the player and the friends who played the stage, best score first
+		pop._goRanks = new GameObject[5];
+		for (int i = 0; i < pop._goRanks.Length; ++i)
+			pop._goRanks[i] = RankSlot<FriendInfoSlot>(pop._uiGridFriendRank.transform, "Rank " + (i + 1), false).gameObject;
 		pop._goFriendGrade = SceneKit.Child(t, "FriendGrade", false);
 		pop._goFacebookConnect = SceneKit.Child(t, "FacebookConnect");
 		UIPowerUpItemBuy powerUp = SceneKit.Child<UIPowerUpItemBuy>(t, "PowerUp");
@@ -121,6 +127,16 @@ public static class LobbyScene
 		SceneKit.Button(t, "Start", pop, "StageStart", "Start");
 		SceneKit.Button(t, "Close", pop, "OnClose", "Close");
 		return pop;
+	}
+
+	/// <summary>A row of the stage's ranking: photo, name and best score.</summary>
+	static T RankSlot<T>(Transform parent, string name, bool active) where T : FriendInfoSlot
+	{
+		T slot = SceneKit.Child<T>(parent, name, active);
+		FriendPrefabs.Photo(slot.transform);
+		slot._uiLabelFriendName = SceneKit.Label(slot.transform, "Name");
+		slot._uiLabelScore = SceneKit.Label(slot.transform, "Score");
+		return slot;
 	}
 
 	static AnimationClip Clip(string name)
