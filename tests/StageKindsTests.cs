@@ -146,7 +146,7 @@ public class StageKindsTests : IDisposable
 	}
 
 	[Fact]
-	public void APrisonHoldsItsBlockTillMatched_AdvanceRockTurnAddAndRandomBoxTakeHitsBeside()
+	public void APrisonHoldsItsBlockTillMatched_AdvanceRockTurnAddAndRandomBoxTakeHitsBeside_TheMissionClears()
 	{
 		ToStageFile(14);
 		Assert.Equal("2/1003 2 1 2 4 5 1 3", GameHost.Text("Rows/Row 2"));
@@ -166,6 +166,11 @@ public class StageKindsTests : IDisposable
 		Assert.Equal(0, Count(1007));
 		Assert.Equal(0, Count(1008));
 		Assert.Equal("22", GameHost.Text("Turns/Value"));
+
+		// the mission wants the rock and the turn add: a line of 5s beside the rock takes its last HP
+		Assert.Equal("5 5 3 5 2 1 2 2", GameHost.Text("Rows/Row 4"));
+		Drag("3,4", -1, 0);
+		GameHost.RunUntil(() => null != GameHost.Find("Popup_IngameMissionClear"), 1500, "the clear");
 	}
 
 	[Fact]

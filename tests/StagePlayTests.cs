@@ -304,6 +304,24 @@ public class StagePlayTests : IDisposable
 		Assert.Equal("USER_INPUT", Step());
 	}
 
+	[Fact]
+	public void ItemsTheStageDoesNotAllowShowLocked_AndCannotBeBought()
+	{
+		ToStage(3);
+		Assert.Equal("1", Text("Item 1010/Count/Label"));
+		Assert.Equal("10", Text("Item 1010/Price"));
+		Assert.Equal("icon_dia_01", Find("Item 1010/Price/Currency").GetComponent<UISprite>().spriteName);
+		Assert.Null(Find("Item 1010/Lock"));
+		Assert.Equal("150", Text("Item 1006/Price"));
+		Assert.NotNull(Find("Item 1006/Lock"));
+		Assert.Null(Find("Item 1006/Count"));
+
+		int coins = Singleton<UserInfoManager>.Instance.Coin;
+		Click("Item 1006");
+		Assert.Null(Find("Buy Start Item(Clone)"));
+		Assert.Equal(coins, Singleton<UserInfoManager>.Instance.Coin);
+	}
+
 	/// <summary>Plays a story stage file straight from the lobby (as Popup_StageStart's reply does), for
 	/// the stages a new player has not opened yet.</summary>
 	void ToStageFile(int stage)
@@ -348,6 +366,28 @@ public class StagePlayTests : IDisposable
 		RunUntil(() => "USER_INPUT" == Step(), 300);
 		Assert.Contains("7", Rows());
 		RunUntil(() => Text("Rows/Hint").StartsWith("drag "), 240);
+	}
+
+	[Fact]
+	public void Stage7IsClearedAfterTheShuffle_Stage8FollowsOnTheMap()
+	{
+		Start();
+		ToLobby();
+		Singleton<UserInfoManager>.Instance.MyUser.Episode = 2;
+		Singleton<UserInfoManager>.Instance.StageIndex = 7;
+		ReloadLobby();
+		Click("7");
+		Click("Start");
+		Engine.Run(200);
+		Drag("5,0", 0, 1, 10);
+		RunUntil(() => null != Find("Production_BlockRelocation(Clone)"), 200);
+		StageMission mission = InstanceAvatar.Get<MissionManager>().StageMissionLIST[0];
+		for (int i = 0; i < 9 && false == mission.IsMissionClear(); ++i)
+			FollowHint();
+		RunUntil(() => null != Find("Popup_IngameMissionClear"), 1500);
+		Click("Next");
+		Engine.Run(150);
+		Assert.Equal("STAGE 8", Text("Popup_StageStart/StageNumber"));
 	}
 
 	[Fact]

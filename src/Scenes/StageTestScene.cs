@@ -290,7 +290,17 @@ public static class StageTestScene
 		UseItemInStageUI bar = SceneKit.Child<UseItemInStageUI>(top, "Items");
 		for (int i = 0; i < bar._itemIndexes.Length; ++i)
 		{
-			UIButton button = SceneKit.Button(bar.transform, "Item " + bar._itemIndexes[i], null, null, "item_" + bar._itemIndexes[i]);
+			UIButton button = SceneKit.Button(bar.transform, "Item " + bar._itemIndexes[i], null, null);
+			// StageItemSlotUI: the count and price, locked (collider off) when the stage does not allow it
+			StageItemSlotUI slot = button.gameObject.AddComponent<StageItemSlotUI>();
+			slot._itemIndex = bar._itemIndexes[i];
+			SceneKit.Sprite(button.transform, "Icon", "item_" + slot._itemIndex);
+			slot._uiSpriteItemLock = SceneKit.Sprite(button.transform, "Lock", "item_lock");
+			slot._hasCountObj = SceneKit.Child(button.transform, "Count");
+			slot._uiItemCount = SceneKit.Label(slot._hasCountObj.transform, "Label");
+			slot._uiItemCount.gameObject.AddComponent<TweenScale>().enabled = false;
+			slot._uiItemPrice = SceneKit.Label(button.transform, "Price");
+			slot._uiItemPriceSprite = SceneKit.Sprite(slot._uiItemPrice.transform, "Currency");
 			UIData data = button.gameObject.AddComponent<UIData>();
 			data._num_data = i;
 			EventDelegate use = new EventDelegate(bar, "UseItem");
