@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using static GameHost;
@@ -51,6 +52,19 @@ public class BootTests : IDisposable
 		}
 		Assert.Equal(5, Singleton<XmlManager>.Instance.GetXml("Episode").GetInt(1, "StageCount"));
 		Assert.NotNull(ResourceLoader.Instance.GetAsset<GameObject>("05. Prefabs/01. Map/Episode/map 0001", false));
+	}
+
+	[Fact]
+	public void FirstStartReachesSignInAfterTheReadmesWaitOnABusyMachine()
+	{
+		// the thread pool, where the patch step's file writes run, kept busy for a second
+		for (int i = ThreadPool.ThreadCount + Environment.ProcessorCount; i > 0; i--) ThreadPool.QueueUserWorkItem(_ => Thread.Sleep(1000));
+		Start();
+		Click("Toggle Terms");
+		Click("Toggle Privacy");
+		Click("OK");
+		Engine.Run(405);
+		Assert.NotNull(Find("Google Sign In"));
 	}
 
 	[Fact]

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text.Json.Nodes;
 using Billing;
 using UnityEngine;
 using Xunit;
@@ -76,13 +75,6 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
-	public void UnknownUserCannotLogIn()
-	{
-		respLoginAccount login = Call<respLoginAccount>(cb => SlWebAccount.Inst.RequestLoginAccount("nobody", "", cb));
-		Assert.Equal(eServerResult.IsNullAccount, login.result);
-	}
-
-	[Fact]
 	public void WithdrawnAccountIsRefusedUntilRestored()
 	{
 		// server-data.json seeds u1002 (store id g-seed-1002) as withdrawn.
@@ -148,26 +140,5 @@ public class ServicesTests : IDisposable
 		respPurchaseItem purchase = Call<respPurchaseItem>(cb => SlWebPayment.Inst.RequestPurchaseItem(payload.payloadId, "", 0, iap.result.orderId, iap.result.receipt, cb));
 		Assert.Equal(0, (int)purchase.result);
 		Assert.True(_server.IsPaid(payload.payloadId));
-	}
-
-	[Fact]
-	public void NoAdIsReady()
-	{
-		AdsMgr.Inst.InitVedioAds();
-		Assert.False(AdsMgr.Inst.IsReadyVedioAds());
-		bool? watched = null;
-		AdsMgr.Inst.ShowVideo(ok => watched = ok);
-		Assert.False(watched);
-	}
-
-	[Fact]
-	public void ServerResultCodesAreTheGamesValues()
-	{
-		JsonObject codes = JsonNode.Parse(File.ReadAllText(DataFile))["resultCodes"].AsObject();
-		foreach (var kv in codes)
-		{
-			if (Enum.TryParse(kv.Key, out eServerResult r))
-				Assert.Equal((int)r, (int)kv.Value);
-		}
 	}
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -165,8 +166,20 @@ namespace UnityEngine
 				c._wait = y;
 				c._yieldFrame = Time.frameCount;
 				if (y is WaitForSeconds w) c._resumeAt = Time.time + w._seconds;
+				AwaitPendingIO(top);
 				return;
 			}
+		}
+
+		// Frames here do not wait for real time, so a coroutine that polls its own asynchronous file write frame by frame
+		// (the patch step's FileStream.BeginWrite) could find it pending after any number of frames on a busy machine.
+		// The frame waits for such a write (an IAsyncResult the iterator holds): the coroutine goes on after the same frames on every run.
+		static readonly Dictionary<Type, FieldInfo[]> _ioFields = new Dictionary<Type, FieldInfo[]>();
+		static void AwaitPendingIO(IEnumerator it)
+		{
+			if (!_ioFields.TryGetValue(it.GetType(), out FieldInfo[] fields))
+				_ioFields[it.GetType()] = fields = it.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(IAsyncResult)).ToArray();
+			foreach (FieldInfo f in fields) if (f.GetValue(it) is IAsyncResult ar && !ar.IsCompleted) ar.AsyncWaitHandle.WaitOne();
 		}
 
 		static bool Ready(Coroutine c, bool endOfFrame)
