@@ -536,13 +536,12 @@ public class StepFindMatchPassible : TurnStep
 	}
 
 	/// <summary>
-	/// The counter covers only _completeBlocks, while _targetBlocks also send callbacks. Extra
-	/// callbacks drive the counter to zero or below early, and the callback fires whenever the
-	/// count reaches zero or less.
+	/// The counter covers _targetBlocks and _completeBlocks, which all send callbacks: the block
+	/// install starts once every block has arrived.
 	/// </summary>
 	protected IEnumerator ToCenter()
 	{
-		_moveBlockCount = _completeBlocks.Count;
+		_moveBlockCount = _targetBlocks.Count + _completeBlocks.Count;
 		
 		Vector3 centerPos = BlockManager.GetLocalPosition(3, 3) + new Vector3(_blockMgr._blockSize/2, _blockMgr._blockSize/2, 0);
 		foreach( Block block in _targetBlocks )
