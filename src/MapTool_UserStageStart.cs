@@ -27,6 +27,12 @@ public class MapTool_UserStageStart : BaseWindow
             // replaces the same entry.
             string nickname = string.Empty;
             StageXmlData currStage = new StageXmlData(nickname);
+            // Back from the test play of a stage never saved: the stage as edited.
+            if (null != StageManager.TestedStage)
+            {
+                currStage = StageManager.TestedStage;
+                StageManager.TestedStage = null;
+            }
             InstanceAvatar.Get<MapTool_Info>().AddStage("Curr", currStage);
             InstanceAvatar.Get<MapTool_Info>().SelectedStage = "Curr";
             InstanceAvatar.Get<StageManager>().CreateStageFromData(currStage);

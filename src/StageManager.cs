@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Runs one stage: builds the board from StageXmlData (in play it loads the stage itself at Start,
-/// from GameInfo.PlayStagePath or the user stage GameInfo.PlayUserStageID; the editor calls
+/// from GameInfo.PlayStagePath, the user stage GameInfo.PlayUserStageID or the editor's unsaved stage; the editor calls
 /// CreateStageFromData), counts turns, time, score and coins, and opens the clear, bonus and fail
 /// popups. Steps change through NextStepName, which the StepManager carries out.
 /// </summary>
@@ -37,6 +37,11 @@ public class StageManager : MonoBehaviour
 	public string _missionFailStepName = "STAGE_MISSION_FAIL";
 	public string _stageSceneName = "StageTest";
 	public string _lobbySceneName = "MineCrush";
+
+	/// <summary>
+	/// The editor's stage of a test play before it was ever saved; MapTool_UserStageStart takes it back.
+	/// </summary>
+	public static StageXmlData TestedStage;
 
 	protected eGameTimeType _timeType = eGameTimeType.TURN;
 	protected int _stageTurn = 0;
@@ -208,6 +213,12 @@ public class StageManager : MonoBehaviour
 			UserStage userStage = Singleton<UserStageManager>.Instance.GetStage(gameInfo.PlayUserStageID);
 			if (null != userStage)
 				sd = string.IsNullOrEmpty(userStage._stageText) ? userStage.stageXmlData : new StageXmlData(userStage._stageText);
+		}
+		else if (null != gameInfo.SD && "MapTool" == gameInfo.ReturnScene)
+		{
+			// the editor's test play of a stage never saved (MapTool_Info.TestStage): a copy of it as edited
+			TestedStage = gameInfo.SD;
+			sd = new StageXmlData(gameInfo.SD.ToXml());
 		}
 
 		if (null == sd)

@@ -485,7 +485,7 @@ public class StageXmlData
 		return text;
 	}
 
-	protected string ToXml()
+	public string ToXml()
 	{
 		StringBuilder sb = new StringBuilder();
 		XmlWriterSettings settings = new XmlWriterSettings();

@@ -175,6 +175,35 @@ public class EditorTests : IDisposable
 	}
 
 	[Fact]
+	public void PrisonsAndTheTransitionArePlacedSavedAndPlayed()
+	{
+		NewStageInSlot1();
+		Click("Blocks");
+		Click("Block 2");
+		int[] blocks = { 1043, 1045, 1046, 1044 };
+		for (int i = 0; i < blocks.Length; ++i)
+			Click("Cell " + (2 + i) + ",2");
+		for (int i = 0; i < blocks.Length; ++i)
+		{
+			Click("Block " + blocks[i]);
+			if (1044 == blocks[i])
+			{
+				Click(Pop + "MapTool_TransitionSetup/Block 4");
+				Click(Pop + "MapTool_TransitionSetup/Close");
+			}
+			Click("Cell " + (2 + i) + ",2");
+		}
+		Click(Pop + "MapTool_BlockSetting/Close");
+		MakeGoodStage();
+		Save();
+		Click("Test");
+		Engine.Run(200);
+		Assert.Equal(StageTestScene.SceneName, Scene);
+		for (int i = 0; i < blocks.Length; ++i)
+			Assert.Equal(blocks[i], InstanceAvatar.Get<BlockManager>().GetBlock(2 + i, 2, 2).Index);
+	}
+
+	[Fact]
 	public void LinksArePairs_ResettingThemKeepsTheDropPoints()
 	{
 		NewStageInSlot1();
@@ -269,6 +298,14 @@ public class EditorTests : IDisposable
 	{
 		NewStageInSlot1();
 		MakeGoodStage();
+		Click("Test");
+		Click(Box + "Close");
+		Engine.Run(200);
+		Assert.Equal("My stage", Singleton<GameInfo>.Instance.SD.Title);
+		Click("Option");
+		Click("GiveUp");
+		Engine.Run(200);
+		Assert.Equal("My stage", Text("UI Root/MapTool_Info/Body/Title/Label"));
 		Save();
 		long id = Singleton<GameInfo>.Instance.EditUserStageID;
 		Click("Test");

@@ -228,7 +228,8 @@ public static class MapToolScene
 		transition._uiToggles = new UIToggle[kinds.Length];
 		for (int i = 0; i < kinds.Length; ++i)
 		{
-			transition._uiToggles[i] = EditorPrefabs.Toggle(transition.transform, "Block " + kinds[i], 0, transition, "SelectTransition");
+			transition._uiToggles[i] = EditorPrefabs.Toggle(transition.transform, "Block " + kinds[i], 0);
+			transition._uiToggles[i].onChange.Add(new EventDelegate(transition, "SelectTransition"));
 			EditorPrefabs.Data(transition._uiToggles[i].gameObject, 0, kinds[i]);
 		}
 		SceneKit.Button(transition.transform, "Close", transition, "OnClose", "OK");
