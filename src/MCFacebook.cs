@@ -12,6 +12,7 @@ public class MCFacebook : MonoSingleton<MCFacebook>
 	public string facebookNick = string.Empty;
 	public Static.function reserveCallBack;
 	public string _inviteMessage = "Come and dig with me!";
+	static readonly FacebookUser _testAccount = FacebookSdk.TestAccount;
 
 	public bool IsReqFriendList { get; set; }
 	public string ReceivedFbID { get; protected set; }
@@ -25,6 +26,8 @@ public class MCFacebook : MonoSingleton<MCFacebook>
 	void Awake()
 	{
 		FacebookSdk.Init(Application.persistentDataPath + "/facebook.session");
+		// another install on the same game server signs in a test account of its own (PlayerPrefs FakeFacebookID)
+		FacebookSdk.TestAccount = PlayerPrefs.HasKey("FakeFacebookID") ? new FacebookUser(PlayerPrefs.GetString("FakeFacebookID"), "Local Tester") : _testAccount;
 	}
 
 	public void Login(long indicatorHash, Static.callBack callback)

@@ -120,6 +120,26 @@ public class MCFakeData : Singleton<MCFakeData>
 		return allUserLIST.Find(u => u.UserID == userID);
 	}
 
+	/// <summary>Online: the game server's other accounts with public stages join the players, their stages the stages kept.</summary>
+	public void AddEditors(respStageEditors resp)
+	{
+		foreach(stUserBaseData data in resp.datas ?? new stUserBaseData[0])
+		{
+			User user = new User();
+			user.Init(false);
+			user.AnalisysBaseData(data);
+			allUserLIST.RemoveAll(u => u.UserID == user.UserID);
+			allUserLIST.Add(user);
+		}
+		foreach(stUserStage s in resp.userStages ?? new stUserStage[0])
+		{
+			UserStage stage = JsonUtility.FromJson<UserStage>(s.stageData);
+			stage._likeCount = s.likeCnt;
+			stage._playCount = s.playCnt;
+			AddUserStage(stage);
+		}
+	}
+
 	/// <summary>Keeps (or replaces) a user stage on the offline server.</summary>
 	public void AddUserStage(UserStage userStage)
 	{

@@ -25,6 +25,17 @@ public class MCFakeServer : Singleton<MCFakeServer>
 
 	public void RecvPacket<T>(T packet, ResponseHandlerCallback callback)
 	{
+		// online, the other accounts' public stages come from the game server before the editors are listed
+		if(packet is Packet_RecommendEditorList && Singleton<NetConfig>.Instance.IsOnline)
+		{
+			SlWebUserData.Inst.RequestStageEditors(MyUser.UserID, (text) =>
+			{
+				MCFakeData.Instance.AddEditors(JsonUtility.FromJson<respStageEditors>(text));
+				callback(Answer(packet));
+			});
+			return;
+		}
+
 		object recv = Answer(packet);
 		if(null != callback)
 		{

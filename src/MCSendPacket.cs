@@ -484,11 +484,11 @@ public class MCSendPacket : MonoBehaviour
 						send.save.userStages[i].playCnt = resp.userStageData[i].playCnt;
 						otherPlayed += send.save.userStages[i].playCnt;
 					}
-					if( resp.userPrivateData.prePlayedUserStagePoint < otherPlayed )
+					if( send.save.privateData.prePlayedUserStagePoint < otherPlayed )
 					{
-						long play = otherPlayed - resp.userPrivateData.prePlayedUserStagePoint;
-						resp.userPrivateData.userStageGainCoin += Singleton<StringData>.Instance.GetInt( "FriendPlayGainDirt" ) * (int)play;
-						resp.userPrivateData.prePlayedUserStagePoint = otherPlayed;	
+						long play = otherPlayed - send.save.privateData.prePlayedUserStagePoint;
+						send.save.privateData.userStageGainCoin += Singleton<StringData>.Instance.GetInt( "FriendPlayGainDirt" ) * (int)play;
+						send.save.privateData.prePlayedUserStagePoint = otherPlayed;	
 					}
 
 					Callback( send );

@@ -14,6 +14,7 @@ internal static class SlWebApi
 	public const string MyUserInfo = "userdata/load";			// userId
 	public const string SaveGameData = "userdata/save";			// userId, baseData, privateData, userStages, stagePlay, stageLike, removedMail
 	public const string FindUser = "userdata/find";				// targets
+	public const string StageEditors = "userstage/editors";		// userId
 	public const string MailList = "mail/list";					// userId
 	public const string SendMail = "mail/send";					// senderId, targetId, message
 	public const string CurClientVer = "version/current";		// platform

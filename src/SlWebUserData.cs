@@ -27,6 +27,14 @@ public class SlWebUserData : SlWebBase<SlWebUserData>
 		Request(SlWebApi.SaveGameData, form, callback);
 	}
 
+	/// <summary>The other accounts with public stages (base data) and those stages (the editors' list).</summary>
+	public void RequestStageEditors(string userId, System.Action<string> callback)
+	{
+		WWWForm form = new WWWForm();
+		form.AddField(SlWebApi.FUserId, userId);
+		Request(SlWebApi.StageEditors, form, callback);
+	}
+
 	public void RequestFindUser(string[] targets, System.Action<string> callback)
 	{
 		WWWForm form = new WWWForm();

@@ -58,6 +58,14 @@ public class respFindUser
 }
 
 [Serializable]
+public class respStageEditors
+{
+	public eServerResult result;
+	public stUserBaseData[] datas;
+	public stUserStage[] userStages;
+}
+
+[Serializable]
 public class respMailList
 {
 	public eServerResult result;

@@ -35,11 +35,13 @@ public class OnlineTests : IDisposable
 
 	/// <summary>A start in the online mode on this test's data folder (policy agreed; storeSuffix picks the
 	/// store id "g"+suffix, e.g. a seeded account of server-data.json); clientVersion as bundleVersionCode.</summary>
-	void Start(string storeSuffix = null, int clientVersion = 1)
+	void Start(string storeSuffix = null, int clientVersion = 1, string data = null)
 	{
-		Directory.CreateDirectory(_data);
-		File.WriteAllText(Path.Combine(_data, "PlayerPrefs.txt"), "s\tpolicyAgree\tTrue\n" + (storeSuffix == null ? "" : "s\tFakeGoogleID\t" + storeSuffix + "\n"));
-		GameHost.Start("Intro", true, _data);
+		data = data ?? _data;
+		Directory.CreateDirectory(data);
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "s\tpolicyAgree\tTrue\n" + (storeSuffix == null ? "" : "s\tFakeGoogleID\t" + storeSuffix + "\n")
+			+ (data == _data ? "" : "s\tFakeFacebookID\tfb-other\n"));
+		GameHost.Start("Intro", true, data);
 		// the game's own switches, as isonline true and the server row of xml_IntroSetup would set them
 		Singleton<NetConfig>.Instance.IsOnline = true;
 		NetConfig.ServerUrl = _server.Url;
@@ -153,6 +155,42 @@ public class OnlineTests : IDisposable
 		Assert.Null(Find("Entry", pop));
 		Assert.Equal("Not yet: keep playing to reach the goal.", Text("State", pop));
 		Assert.Contains("\"result\":12", _server.Handle("promotion/entry", new NameValueCollection { { "userId", Singleton<GameInfo>.Instance.userId }, { "promotionId", "1" } }));
+	}
+
+	[Fact]
+	public void AnotherAccountPlaysMyPublicStage_MyNextStartShowsTheDirtEarned_CollectPaysIt()
+	{
+		Start("-owner");
+		ToLobby();
+		UserStage stage = new UserStage { _stageID = 77, _userID = Singleton<GameInfo>.Instance.userId, _stageSlot = 1, _isPublic = true,
+			_stageText = File.ReadAllText(Path.Combine(GameHost.CheckoutRoot, "Assets/06. Xml/Stage/Stage_0001.xml")) };
+		Singleton<UserStageManager>.Instance.SetUserStage(stage);
+		MCSendPacket.Instance.OnSaveGameData(null);
+		Engine.Run(5);
+		Singleton<UserInfoManager>.Instance.MyUser.SaveToLocal(string.Empty);
+
+		string other = NewDataDir("online-other");
+		Start("-other", 1, other);
+		ToLobby();
+		Click("FriendMaps");
+		Click("OK", Find("MessageBox(Clone)"));
+		Engine.Run(30);
+		Click("Stages", Find("UIFriendSlot(Clone)"));
+		Click("Play", Find("Stage 1"));
+		Click("Start", Find("Popup_FriendStageStartPop"));
+		MCSendPacket.Instance.OnSaveGameData(null);
+		Engine.Run(5);
+		DeleteDir(other);
+
+		Start("-owner");
+		ToLobby();
+		int coins = Singleton<UserInfoManager>.Instance.Coin;
+		Click("MyMaps");
+		Click("OK", Find("MessageBox(Clone)"));
+		Engine.Run(30);
+		Assert.Equal(Singleton<StringData>.Instance.GetData("FriendPlayGainDirt"), Text("GainDirt"));
+		Click("Collect");
+		Assert.Equal(coins + Singleton<StringData>.Instance.GetInt("FriendPlayGainDirt"), Singleton<UserInfoManager>.Instance.Coin);
 	}
 
 	[Fact]
