@@ -340,7 +340,7 @@ public class MapTool_Info : BaseWindow
                     string.Empty, string.Empty, "Alram"
                 );
 
-            // The second assignment replaces the first, so Cancel only reruns TestStage.
+            // Both run (the setter adds): Cancel marks the stage unchanged and reruns TestStage, which plays it unsaved.
             popup.OnCancel = sd.ChangeComplete;
             popup.OnCancel = TestStage;
             popup.OnOK = InstanceAvatar.Get<MapTool_StageEditor>().SaveAndQuit;
