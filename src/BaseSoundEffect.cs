@@ -28,9 +28,9 @@ public class BaseSoundEffect : MonoBehaviour
     public void Init()
     {
         _elapsedTime = 0f;
-        // A zero or negative delay plays immediately here; Update would also play on the first
-        // frame, so Init then plays twice.
-        if (_delay <= 0f) {Play();}
+        // A zero or negative delay plays immediately here; elapsed is then pushed past _delay so
+        // Update does not play it again on the first frame.
+        if (_delay <= 0f) { _elapsedTime = _delay + 1f; Play(); }
     }
     //---------------------------------------------------------------------------------//
     //경로의 사운드를 효과음으로 재생한다.
