@@ -1041,9 +1041,9 @@ public class Block : MonoBehaviour {
 	public static string GetOptionBlock(string str) {
 		string temp = GetFirstBlock(str);
 		
-		// Removes every occurrence of the first part, e.g. "2[3,4]" gives "[3,4]", but "2[2,4]"
-		// gives "[,4]".
-		temp = str.Replace(temp, string.Empty);
+		// Removes only the leading first part, e.g. "2[3,4]" gives "[3,4]" and "2[2,4]" gives
+		// "[2,4]".
+		temp = str.Substring(temp.Length);
 		return temp;
 	}
 	
