@@ -82,8 +82,8 @@ public class BlockAni : BlockComponent
 		
 		foreach(SpriteAnimationLink link in _animations)
 		{
-			// Keys are lowercased to match the lowercased names stored by SetAni; a duplicate
-			// _name throws here.
+			// Keys are lowercased and OnPlayState lowercases the current clip name to match; a
+			// duplicate _name throws here.
 			_animationLIST.Add(link._name.ToLower(), link);
 		}
 		
@@ -160,7 +160,7 @@ public class BlockAni : BlockComponent
 		// Re-enables Update for one frame; ExecuteAni disables it again.
 		enabled = true;
 		
-		_nextAni.AniName = aniName.ToLower();
+		_nextAni.AniName = aniName;
 		_nextAni.callBackTarget = callBackTarget;
 		_nextAni.callBackFunctionName = callBackFunctionName;
 		_nextAni.objects = objects;
@@ -267,10 +267,11 @@ public class BlockAni : BlockComponent
 	/// </summary>
 	public void OnPlayState(string stateName)
 	{
-		if(string.IsNullOrEmpty(stateName) && _animationLIST.ContainsKey(_currAni.AniName))
+		string linkName = _currAni.AniName.ToLower();
+		if(string.IsNullOrEmpty(stateName) && _animationLIST.ContainsKey(linkName))
 		{
-			int aniRandomArrayIndex = Random.Range(0, _animationLIST[_currAni.AniName]._nextAniNames.Length);
-			stateName = _animationLIST[_currAni.AniName]._nextAniNames[aniRandomArrayIndex];
+			int aniRandomArrayIndex = Random.Range(0, _animationLIST[linkName]._nextAniNames.Length);
+			stateName = _animationLIST[linkName]._nextAniNames[aniRandomArrayIndex];
 		}
 		
 		myBlock.SetAni(stateName, null, string.Empty);
