@@ -45,8 +45,8 @@ public class BlockClick : BlockComponent
 
 	protected void OnClickToMyBlock(GameObject go)
 	{
-		// Plays the click animation only during a press and while the block reports no state.
-		if(_isPress && false == myBlock.isState())
+		// Plays the click animation once the press is released and while the block reports no state.
+		if(false == _isPress && false == myBlock.isState())
 		{
 			myBlock.SetAni("click", null, string.Empty);
 		}
