@@ -39,7 +39,7 @@ public class BlockComponent_Jump : BlockComponent_Func
 
                         // Inserting at a random position shuffles while collecting, so jumpList[0]
                         // is a random eligible target.
-                        jumpList.Insert(Random.Range(0, jumpList.Count), activeBlock);
+                        jumpList.Insert(Random.Range(0, jumpList.Count + 1), activeBlock);
                     }
                 }
             }
