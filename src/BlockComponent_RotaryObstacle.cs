@@ -75,6 +75,20 @@ public class BlockComponent_RotaryObstacle : BlockComponent_BlockObstacle
 
 		BlockManager bmgr = InstanceAvatar.Get<BlockManager>();
 		Point rotatePos = new Point(myBlock.X, myBlock.Y);
+		// A block that cannot move stops the whole turn before any cell is emptied.
+		for(int layer = layers[0]; layer <= layers[layers.Length - 1]; layer++)
+		{
+			foreach(Point s in starts)
+			{
+				Point p = rotatePos + s;
+				Block block = bmgr.GetBlock(p.x, p.y, layer);
+				if(null != block && block != myBlock && null == block.GetComponent<BlockMove>())
+				{
+					RenviliaLog.LogE("This block not have move script");
+					return;
+				}
+			}
+		}
 		// Runs over every layer number from the target layer to the top layer, inclusive.
 		for(int layer = layers[0]; layer <= layers[layers.Length - 1]; layer++)
 		{
