@@ -91,7 +91,7 @@ public class BlockComponent_Volcano : BlockComponent_BlockObstacle
 				continue;
 			}
 
-			Block block = bmgr.GetBlock(point.x, point.y, myBlock.Layer);
+			Block block = bmgr.GetBlock(point.x, point.y, _attackTargetLayer);
 
 			if(null == block || false == block.IsNormalBlock() ||
 				false == block.IsEnableDamage() || block.IsLockBlock())
