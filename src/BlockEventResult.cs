@@ -178,7 +178,9 @@ public class BlockEventResult
                         _target.State = backState;
                     }
                     else if( _target.hasAttribute(Block.eAttribute.Coverd) )
-                        { }
+                    {
+                        _target.State = backState;
+                    }
                     else
                     {
                         maxIndex = index;
