@@ -20,8 +20,8 @@ public class BlockManager : MonoBehaviour
     /// </summary>
     protected PathSquare[,] _paths;
     /// <summary>
-    /// Sized in Awake from the inspector counts, so a later CreateBlockArray with a larger size
-    /// does not resize it and SetValidBlocks can index past its bounds.
+    /// Sized in Awake from the inspector counts; CreateBlockArray resizes it when the size
+    /// changes.
     /// </summary>
     public Block[,] validBlocks;
     protected List<string> _premadeTargetBlocks = new List<string>();
@@ -216,7 +216,7 @@ public class BlockManager : MonoBehaviour
         Help.SetParent(this._hideObjects.transform, base.transform, Help.eSetAttachType.INIT);
         this._hideObjects.SetActive(false);
         
-        // Fixed here from the inspector width and height; CreateBlockArray does not resize it.
+        // Sized here from the inspector width and height; CreateBlockArray resizes it when needed.
         validBlocks = new Block[this._heightCount, this._widthCount];
     }
     
@@ -316,6 +316,10 @@ public class BlockManager : MonoBehaviour
     {
         this._widthCount = width;
         this._heightCount = height;
+        if (this.validBlocks == null || this.validBlocks.GetLength(0) != height || this.validBlocks.GetLength(1) != width)
+        {
+            this.validBlocks = new Block[height, width];
+        }
         this._blockLayerLIST = new List<List<List<Block>>>();
         // Three layers (0 to 2) matching the layer range that SetBlock and CreateBlock accept.
         // Every cell starts as null.
@@ -979,14 +983,12 @@ public class BlockManager : MonoBehaviour
             {
                 if (data[i] != 0)
                 {
-                    attValues += data[i].ToString();
-                    // The comma check looks at i + 1 and does not skip zeros, so a trailing zero
-                    // leaves a trailing comma: (5, 7, 0) gives "5[7,]", whose empty item makes
-                    // int.Parse fail in CreateBlock.
-                    if (i + 1 < data.Length)
+                    // A comma goes only between non-zero values, so (5, 7, 0) gives "5[7]".
+                    if (!string.IsNullOrEmpty(attValues))
                     {
                         attValues += ",";
                     }
+                    attValues += data[i].ToString();
                 }
             }
         }
