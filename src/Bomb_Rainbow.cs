@@ -664,6 +664,10 @@ public class Bomb_Rainbow : Bomb_Base
 			if(0 < _targetBlocks.Count)
 				Invoke("OnInvokeCreateBlock", _repeatTime);
 		}
+		else
+		{
+			ActiveChangedBlocks(_targetIndex);
+		}
 	}
 
 
