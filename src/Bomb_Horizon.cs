@@ -30,13 +30,16 @@ public class Bomb_Horizon : Bomb_Base {
 	// 스왑으로 호출되는 메서드
 	public override bool SwapEvent(Block otherBlock)
 	{
-		// Both blocks are destroyed before the branch, so a swap with any other partner still
-		// consumes that partner while returning false.
+		// Only a rocket partner is destroyed; any other partner is left untouched and false is
+		// returned.
 		if(!base.SwapEvent(otherBlock))
 			return false;
 
-		otherBlock.HP = 0;
-		otherBlock.BlockDestroy();
+		if((int)eBombType.Rocket_H == otherBlock.Index || (int)eBombType.Rocket_V == otherBlock.Index || (int)eBombType.Rocket_X == otherBlock.Index)
+		{
+			otherBlock.HP = 0;
+			otherBlock.BlockDestroy();
+		}
 
 		switch(otherBlock.Index)
 		{

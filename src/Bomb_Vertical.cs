@@ -35,8 +35,11 @@ public class Bomb_Vertical : Bomb_Base
         {
             return false;
         }
-        otherBlock.HP = 0;
-        otherBlock.BlockDestroy();
+        if (2001 == otherBlock.Index || 2002 == otherBlock.Index || 2004 == otherBlock.Index)
+        {
+            otherBlock.HP = 0;
+            otherBlock.BlockDestroy();
+        }
         switch (otherBlock.Index)
         {
             case 2001:
@@ -64,7 +67,7 @@ public class Bomb_Vertical : Bomb_Base
                 }
                 break;
             default:
-                // Any other partner is already destroyed at this point, yet false is returned.
+                // Any other partner is left untouched and false is returned.
                 return false;
         }
         return true;

@@ -40,8 +40,11 @@ public class Bomb_Wide : Bomb_Base
         {
             return false;
         }
-        otherBlock.HP = 0;
-        otherBlock.BlockDestroy();
+        if (2001 == otherBlock.Index || 2002 == otherBlock.Index || 2004 == otherBlock.Index)
+        {
+            otherBlock.HP = 0;
+            otherBlock.BlockDestroy();
+        }
         switch (otherBlock.Index)
         {
             case 2004:
