@@ -32,7 +32,7 @@ public class ContinueMatch : MonoBehaviour {
 		}
 
 		if(match != null) {
-			// Overwrites the score with the tier value rather than adding to it.
+			// The setter adds the tier value to the score.
 			InstanceAvatar.Get<StageManager>().GameScore = match._score;
 			GameObject prod = Singleton<ResourceLoader>.Instance.GetPrefab(match._productionPrefabPath);
 			Help.SetParent(prod.transform, InstanceAvatar.Get<ProductionPosition>().transform, Help.eSetAttachType.RESTORE);
