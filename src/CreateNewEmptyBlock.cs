@@ -99,10 +99,12 @@ public class CreateNewEmptyBlock : MonoBehaviour {
 				
 				if(blockMgr.GetBlock(x, y, 1) != null)
 					continue;
+				if(stageMgr.PadMgr.GetPad(x, y) == null)
+					continue;
 
 				int yPlus = y + 1;
 				for(; yPlus < blockMgr._heightCount; ++yPlus) {
-					if(stageMgr.PadMgr.GetPad(x, y) == null)
+					if(stageMgr.PadMgr.GetPad(x, yPlus) == null)
 						continue;
 
 					Block upBlock = blockMgr.GetBlock(x, yPlus, 1);
