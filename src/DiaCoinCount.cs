@@ -19,8 +19,8 @@ public class DiaCoinCount : MonoBehaviour
 			_uiLabel.text = Help.NumLabel(_count);
 		}
 
-		// Shift+D adds 100 gems and D alone removes 100, in any build.
-		if(Input.GetKeyDown(KeyCode.D))
+		// Shift+D adds 100 gems and D alone removes 100, in debug builds only.
+		if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.D))
 		{
 			if(Input.GetKey(KeyCode.LeftShift))
 				Singleton<UserInfoManager>.Instance.Cash += 100;

@@ -20,8 +20,8 @@ public class DirtCoinCount : MonoBehaviour
 		}
 
 		
-		// Shift+U adds 1000 coins and U alone removes 1000, in any build.
-		if(Input.GetKeyDown(KeyCode.U))
+		// Shift+U adds 1000 coins and U alone removes 1000, in debug builds only.
+		if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.U))
 		{
 			if(Input.GetKey(KeyCode.LeftShift))
 				Singleton<UserInfoManager>.Instance.Coin += 1000;
