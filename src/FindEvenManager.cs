@@ -259,7 +259,10 @@ public class FindEvenManager : MonoBehaviour
                 // 이건 루프 다 돌렸는데, 승리하면 넣는거고,
                 foreach (FindResult fr in removeResults)
                 {
-                    findResults.Remove(fr);
+                    if (null != result)
+                    {
+                        findResults.Remove(fr);
+                    }
                 }
                 // 임시 리스트 비우기
                 removeResults.Clear();
@@ -519,6 +522,7 @@ public class FindEvenManager : MonoBehaviour
 
                         // After the first fitting anchor, the remaining anchors for this picture
                         // are not tried.
+                        checkBlockLIST.Clear();
                         break;
                     }
                     checkBlockLIST.Clear();
