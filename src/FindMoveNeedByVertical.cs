@@ -41,8 +41,8 @@ public class FindMoveNeedByVertical
             // move.
             if (1 < posList.Count) {
                 int endIndex = posList.Count - 1;
-                // Registers the block at its current cell with the final flag set, as Swap does
-                // when it clears cells, before the move starts.
+                // Releasing with the block itself clears its current cell, as Swap does when it
+                // clears cells, before the move starts.
                 blockMgr.SetBlock(block.X, block.Y, block, block.Layer, true);
                 blockMoveMgr.Move(block, posList, (block as MonoBehaviour).gameObject, "MoveEndEvent");
                 // The last path point is in world units; dividing by _blockSize gives the cell.
