@@ -112,8 +112,8 @@ public class Help
 		{
 			temp.Add (min++);
 			int index = UnityEngine.Random.Range(0, temp.Count);
-			int val = temp[0];
-			temp[0] = temp[index];
+			int val = temp[temp.Count - 1];
+			temp[temp.Count - 1] = temp[index];
 			temp[index] = val;
 		}
 		
