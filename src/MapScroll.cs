@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class MapScroll : MonoBehaviour {
 	
@@ -187,9 +188,9 @@ public class MapScroll : MonoBehaviour {
 		// The ep entry must hold three comma-separated floats for x, y and z.
 		string[] cn = doc.GetString("ep" + episodeID, "Data").Split(new char[]{','});
 		
-		pos.x = float.Parse(cn[0]);
-		pos.y = float.Parse(cn[1]) + move;
-		pos.z = float.Parse(cn[2]);
+		pos.x = float.Parse(cn[0], CultureInfo.InvariantCulture);
+		pos.y = float.Parse(cn[1], CultureInfo.InvariantCulture) + move;
+		pos.z = float.Parse(cn[2], CultureInfo.InvariantCulture);
 		
 		episode.transform.localPosition = pos;
 		Help.SetParent(episode.transform, _episodeParent.transform, Help.eSetAttachType.RESTORE_ALL);
@@ -212,9 +213,9 @@ public class MapScroll : MonoBehaviour {
 		
 		string[] cn = doc.GetString("ep" + episodeID, "Data").Split(new char[]{','});
 		
-		pos.x = float.Parse(cn[0]);
-		pos.y = float.Parse(cn[1]) + move;
-		pos.z = float.Parse(cn[2]);
+		pos.x = float.Parse(cn[0], CultureInfo.InvariantCulture);
+		pos.y = float.Parse(cn[1], CultureInfo.InvariantCulture) + move;
+		pos.z = float.Parse(cn[2], CultureInfo.InvariantCulture);
 		
 		go.transform.localPosition = pos;
 		Help.SetParent(go.transform, _episodeParent.transform, Help.eSetAttachType.RESTORE_ALL);
