@@ -265,8 +265,7 @@ public class MapTool_StageEditor : MonoBehaviour
                         string.Empty, string.Empty, "Alram"
                     );
 
-                // Each second assignment replaces the first, so Cancel and OK both end up calling
-                // ShowQuitTool.
+                // The setter adds, so each button runs its own action first and then calls ShowQuitTool.
                 popup.OnCancel = popupStageData.ChangeComplete;
                 popup.OnCancel = ShowQuitTool;
                 popup.OnOK = SaveAndQuitNoMsg;
