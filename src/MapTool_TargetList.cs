@@ -25,6 +25,9 @@ public class MapTool_TargetList : MonoBehaviour
 		Clear();
 		
 		List< string > loadList = new List<string>();
+		// cnt is each block's position in the grid, reattached blocks first and then the newly
+		// loaded ones; SelectItem multiplies it by the cell width to scroll.
+		int cnt = 0;
 		foreach(string str in loadBlocks)
 		{
 			// Blocks already in _createdObjects are reattached as they are rather than loaded
@@ -36,6 +39,15 @@ public class MapTool_TargetList : MonoBehaviour
 			else
 			{
 				Help.SetParent( _createdObjects[str].transform, _uiTargetGrid.transform, Help.eSetAttachType.RESTORE );
+				_createdObjects[str].SetActive(true);
+				_dicItemPos.Add(str, cnt);
+				_createdObjectsIndex.Add( str, _createdObjects[str] );
+				UIData oldData = _createdObjects[str].GetComponent<UIData>();
+				if( oldData != null )
+				{
+					oldData._num_data = cnt;
+				}
+				++cnt;
 			}
 		}
 
@@ -43,14 +55,12 @@ public class MapTool_TargetList : MonoBehaviour
 		{
 			Block[] blocks = _blockLoader.LoadBlock(loadList.ToArray());
 
-			// cnt is each block's position among the newly loaded blocks; SelectItem multiplies it
-			// by the cell width to scroll.
-			int cnt = 0;
 			foreach(Block block in blocks)
 			{
 				// Dictionary.Add throws if the same block name comes twice in loadBlocks.
 				_dicItemPos.Add(block.StrBlock, cnt);
 				_createdObjectsIndex.Add( block.StrBlock, block.gameObject );
+				_createdObjects[block.StrBlock] = block.gameObject;
 
 				UIData uiData = block.gameObject.AddComponent<UIData>();
 				uiData._num_data = cnt;
