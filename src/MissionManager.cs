@@ -80,10 +80,10 @@ public class MissionManager : MonoBehaviour
 			}
 		}
 
-		// When all missions are clear the state is set to Progress.
+		// When all missions are clear the state is set to Success.
 		if (IsMissionAccomplish())
 		{
-			MissionState = eMissionState.Progress;
+			MissionState = eMissionState.Success;
 		}
 
 		return updateState;
