@@ -208,7 +208,7 @@ public class Popup_IngameMissionFailWait : BasePopup
         }
         else
         {
-			Popup_MessageBox.Create(0 < _diaBuyMsgID ? SlXmlMgr.Instance.GetUIText(_diaBuyMsgID) : "보유중인 다이아가 부족합니다", "UIErrorSnd", string.Empty, "Alram");
+			Popup_MessageBox.Create(SlXmlMgr.Instance.GetUIText(10530), "UIErrorSnd", string.Empty, "Alram");
         }
     }
     protected void ExecContinue()

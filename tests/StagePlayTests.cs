@@ -191,6 +191,16 @@ public class StagePlayTests : IDisposable
 		Click("Re Start Ads");
 		Assert.NotNull(Find("Popup_IngameMissionFailWait"));
 
+		// too few gems: the shortage message, nothing spent
+		Singleton<UserInfoManager>.Instance.Cash = 5;
+		Click("Continue");
+		Click("OK");
+		Assert.Equal("You need more gems.", Text("MessageBox(Clone)/Comment"));
+		Assert.Equal(5, Singleton<UserInfoManager>.Instance.Cash);
+		Click("MessageBox(Clone)/OK");
+		Assert.NotNull(Find("Popup_IngameMissionFailWait"));
+		Singleton<UserInfoManager>.Instance.Cash = 30;
+
 		Click("Continue");
 		Assert.Equal("Use 10 gems to keep playing?", Text("MessageBox(Clone)/Comment"));
 		Click("OK");
