@@ -204,10 +204,14 @@ public class Popup_IngameStartPowerUse : BasePopup
             return;
         }
 
-        // With no candidate blocks the effect is skipped and RemovePowerup is not called for this
-        // link.
+        // With no candidate blocks the effect is skipped: the link is removed at once and the
+        // item is not spent.
         if (_enableBlocks.Count <= 0)
+        {
+            _powerUpLinks.Remove(link);
+            EndEvent();
             return;
+        }
 
         // 중복되지 않게 선택
         int randIndex = UnityEngine.Random.Range(0, _enableBlocks.Count);
