@@ -9,6 +9,7 @@ public class Popup_Notice : BasePopup
     public string _strLocalDir = "../Patch/Notice/";
     public string _strServerDir = "Notice/";
     public UITexture _uiTexture;
+    private int _pendingLoads = 0;
 
     public override void OnWindow()
     {
@@ -44,12 +45,13 @@ public class Popup_Notice : BasePopup
             if (MonoSingleton<NoticeManager>.Instance.GetNoticeTexture(MonoSingleton<NoticeManager>.Instance.Notice[i].url) == null)
             {
                 missing++;
+                _pendingLoads++;
                 StartCoroutine(LoadNoticeTexture(i));
             }
         }
 
 
-        // Esc stays disabled until every texture has loaded. The last load then shows the first
+        // Esc stays disabled until every texture load has finished. The last load then shows the first
         // notice.
         if (missing > 0)
             MonoSingleton<WindowManager>.Instance.ReqDisableEsc(this);
@@ -61,6 +63,7 @@ public class Popup_Notice : BasePopup
     {
         WWW www = new WWW(Singleton<StringData>.Instance.GetData("noticeUrl") + MonoSingleton<NoticeManager>.Instance.Notice[index].url);
         yield return www;
+        _pendingLoads--;
         try
         {
             if (www.isDone && string.IsNullOrEmpty(www.error))
@@ -70,18 +73,19 @@ public class Popup_Notice : BasePopup
                 www.Dispose();
                 www = null;
 
-                // The popup is shown only when the cache holds every notice. If any download
-                // fails, Esc stays disabled and no notice is set.
-                if (MonoSingleton<NoticeManager>.Instance.GetNoticeTextureCount() == MonoSingleton<NoticeManager>.Instance.Notice.Count)
-                {
-                    MonoSingleton<WindowManager>.Instance.ReleaseDisableEsc(this);
-                    SetNotice(0, 1);
-                }
+                // The popup is shown once every download has finished, whether or not it
+                // succeeded.
             }
         }
         catch (System.Exception e)
         {
             RenviliaLog.Log(e);
+        }
+
+        if (_pendingLoads == 0)
+        {
+            MonoSingleton<WindowManager>.Instance.ReleaseDisableEsc(this);
+            SetNotice(0, 1);
         }
     }
 

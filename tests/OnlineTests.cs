@@ -134,6 +134,22 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
+	public void ANoticePictureThatFailsToLoad_TheNoticesStillShowAndClose()
+	{
+		Start();
+		MonoSingleton<NoticeManager>.Instance.AddNoticeTexture("notice_01.png", new Texture2D(1, 1) { name = "n1" });
+		// notice_02.png asked under a folder this test's server does not serve
+		AddTable(StringData.Table, File.ReadAllText(Path.Combine(CheckoutRoot, "Assets/06. Xml/StringData.xml")).Replace("http://127.0.0.1:18080/notice/", _server.Url + "none/"));
+		ToLobby();
+		GameObject pop = Find("10. Notice pop(Clone)");
+		Assert.True(MonoSingleton<WindowManager>.Instance.enableEsc);
+		Assert.Equal("n1", pop.GetComponent<Popup_Notice>()._uiTexture.mainTexture.name);
+		Click("Close", pop);
+		Click("Close", pop);
+		Assert.False(pop.activeSelf);
+	}
+
+	[Fact]
 	public void Promotion_ListedAndEntered_WhenTheGoalIsReached()
 	{
 		Start("-seed-1001");	// lastStage 12 of the promotion's 10
