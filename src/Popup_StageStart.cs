@@ -243,6 +243,7 @@ public class Popup_StageStart : BasePopup
 						"UIErrorSnd");
 					return;
 			}
+			return;
 		}
 
 		MCSendPacket.Instance.OnSaveGameData(delegate(object save)
