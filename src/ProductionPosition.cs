@@ -15,10 +15,13 @@ public class ProductionPosition : MonoBehaviour
     }
 
     /// <summary>
-    /// Unity does not call a method named Destroy, only OnDestroy, and this removes the
-    /// BlockProductionPosition type rather than this one.
+    /// Removes this type from InstanceAvatar. Unity calls it through OnDestroy.
     /// </summary>
     void Destroy() {
-        InstanceAvatar.Remove<BlockProductionPosition>();
+        InstanceAvatar.Remove<ProductionPosition>();
+    }
+
+    void OnDestroy() {
+        Destroy();
     }
 }
