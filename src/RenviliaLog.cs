@@ -90,16 +90,15 @@ public class RenviliaLog : MonoSingleton<RenviliaLog> {
 					string s = sarr[i];
 					if( !string.IsNullOrEmpty( s ) ){
 						long hash = (long)BitConverter.ToInt64( md5.ComputeHash( Encoding.Unicode.GetBytes(s) ) , 0 );
-						// A mismatched line gets "/!" appended, which ends up in the last ';'
-						// field of that line.
-						if( hash != harr[i] ) s += slash + "!";
+						// A mismatched line gets "/!" appended to its comment field.
+						bool edited = hash != harr[i];
 						// Each line needs at least three ';' fields (ticks, action, comment);
 						// fewer fields throw here.
 						string[] ss = s.Split(div);
 						stLog l = new stLog();
 						l.logDt = Help.GetRawTimestamp( new DateTime(long.Parse(ss[0])) );
 						l.action = ss[1];
-						l.comment = ss[2];
+						l.comment = ss[2] + ( edited ? slash + "!" : string.Empty );
 						list.Add(l);
 					}
 				}
