@@ -54,7 +54,10 @@ public class ResourceLoader : Singleton<ResourceLoader>
 	{
 		foreach(AssetBundleInfo assetBundle in AssetBundleLIST.Values)
 		{
-			assetBundle._assetBundle.Unload(false);
+			if(assetBundle._assetBundle != null)
+			{
+				assetBundle._assetBundle.Unload(false);
+			}
 		}
 	}
 
@@ -393,7 +396,7 @@ public class ResourceLoader : Singleton<ResourceLoader>
 
 		if(!hasLoadReq)
 		{
-			_reqAssetLoadLIST.Add(path, null);
+			_reqAssetLoadLIST.Add(path, func);
 		}
 
 		if(!hasLoadCallBackReq)
@@ -532,6 +535,17 @@ public class ResourceLoader : Singleton<ResourceLoader>
 		}
 
 		AssetInfo assetInfo = GetAssetInfo(path);
+		if(assetInfo == null)
+		{
+			if(showLoad)
+			{
+				Popup_Process_Indicator.Instance.Show(false, path);
+			}
+
+			_reqAssetLoadLIST.Remove(path);
+			_reqAssetLoadCallBackLIST.Remove(path);
+			yield break;
+		}
 		AssetBundleInfo assetBundleName = GetAssetBundleInfo(assetInfo._assetBundleName);
 		AssetBundleRequest request;
 
