@@ -53,6 +53,7 @@ public class StageMission
     public void Init()
     {
         ClearOrderedTarget();
+        _currOrderedProgressIndex = 0;
 
         _targetInfo.Clear();
         _targetClearInfo.Clear();
