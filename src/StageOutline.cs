@@ -86,10 +86,10 @@ public class StageOutline : MonoBehaviour {
 		List<int> indexs = new List<int>();
 		for (int y = 0; y < HEIGHT + 1; y++)
 		{
-			// Both loops run to HEIGHT inclusive, so the line grid is one larger than the pad
+			// The loops run to WIDTH and HEIGHT inclusive, so the line grid is one larger than the pad
 			// grid. GetPad is called with x-1 and y-1 down to -1 and must cope with out-of-range
 			// coordinates.
-			for (int x = 0; x < HEIGHT + 1; x++)
+			for (int x = 0; x < WIDTH + 1; x++)
 			{
 				indexs.Clear();
 				index.x = x;
