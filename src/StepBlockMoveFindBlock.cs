@@ -342,7 +342,9 @@ public class StepBlockMoveFindBlock : TurnStep
             }
         }
 
-        _completeBlocks.Add(block);
+        if(!_completeBlocks.Contains(block)) {
+            _completeBlocks.Add(block);
+        }
         block.Moved = true;
         return false;
     }
