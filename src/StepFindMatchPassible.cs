@@ -253,6 +253,10 @@ public class StepFindMatchPassible : TurnStep
         }
         else
         {
+            _targetBlocks.Clear();
+            _3matchBlocks.Clear();
+            _blockPosLIST.Clear();
+            _completeBlocks.Clear();
             CurrStep = eSuffleStep.CollectBlock;
             StartProduction();
         }
