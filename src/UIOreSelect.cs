@@ -45,6 +45,7 @@ public class UIOreSelect : BasePopup
         if (_uiLabelOreName != null)
         {
             _uiLabelOreName.text = SlXmlMgr.Instance.GetUIText(Singleton<XmlManager>.Instance.GetXml("OreResearch").GetInt(((int)SelectOre).ToString(), "StringID"));
+            _cubeLevel = -1;
         }
 
         if (_uiSpriteOre != null)

@@ -236,6 +236,7 @@ public class AdventurerOreTests : IDisposable
 
 		Info.Coin = 500;
 		Click("Ore2");
+		Assert.StartsWith("LV.1 ", Text("Popup_OreSelect", "Name"));
 		Click("Research");
 		Assert.Equal(SlXmlMgr.Instance.GetUIText(12030), Message());
 		Assert.Equal(eOreResearchState.NONE, OreManager.Instance.GetOre((eOreName)2).State);
