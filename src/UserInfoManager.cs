@@ -26,6 +26,7 @@ public class UserInfoManager : Singleton<UserInfoManager>
         MyUser = new User();
         UserLIST = new Dictionary<string, User>();
         FBUserLIST = new Dictionary<string, FBUser>();
+        NoneFBUserLIST = new Dictionary<string, FBUser>();
 
         MyUser.Init(true);
 
