@@ -359,11 +359,13 @@ public class WagonDrag : MonoBehaviour {
                 }
                 // If at least one flight was launched, finishing is left to the flight callbacks.
                 // Otherwise the call below finishes at once.
+                _createRandomBombDirectCount = iCreateCount;
                 if ( 0 != iCreateCount ) {
                     return;
                 }
             }
         }
+        _createRandomBombDirectCount = 0;
         CreateRandomBombDirectEnd(null);
     }
 
