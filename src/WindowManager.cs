@@ -290,13 +290,15 @@ public class WindowManager : MonoSingleton<WindowManager>
     }
     #endregion
     /// <summary>
-    /// Loops until null; if close is false or OnClose leaves the entry in place, the same entry is
-    /// returned forever.
+    /// Takes each entry off the stack until none remain; OnClose is called only when close is
+    /// true.
     /// </summary>
     public void AllCloseMsgBox(bool close = false)
     {
-        while (CloseMsgBox(close) != null)
+        BaseWindow win;
+        while ((win = CloseMsgBox(close)) != null)
         {
+            RemoveMsgBox(win);
         }
     }
 
