@@ -425,10 +425,10 @@ public class BlockEventResult
     {
         BlockManager bm = InstanceAvatar.Get<BlockManager>();
 
-        var missionManager = InstanceAvatar.Get<MissionManager>() as MissionManager;
+        var missionManager = InstanceAvatar.Get<MissionManager>();
         missionManager.Count(StageMission.eMissionType.ImageMatch, _findResult._eventCondition._index, 1);
 
-        var stageManager = InstanceAvatar.Get<StageManager>() as StageManager;
+        var stageManager = InstanceAvatar.Get<StageManager>();
 
         // The score is assigned from the condition's score value, not added here.
         stageManager.GameScore = _findResult._eventCondition._score;

@@ -53,7 +53,7 @@ public class Bomb_Cross : Bomb_Base
         myBlock.HP = 0;
         myBlock.BlockDestroy();
 
-		StageManager sm = InstanceAvatar.Get<StageManager>() as StageManager;
+		StageManager sm = InstanceAvatar.Get<StageManager>();
 		sm._earthQuake.IsEarthQuake = true;
         return true;
     }

@@ -150,7 +150,7 @@ public class Bomb_Function : Bomb_Base
 		// The Normal-layer block at this bomb's cell decides the path: a rainbow there hands over
 		// the merged result, otherwise a rocket-type _index is rebuilt as a real bomb block and
 		// fired.
-		BlockManager bm = FindObjectOfType<BlockManager>() as BlockManager;
+		BlockManager bm = FindObjectOfType<BlockManager>();
 
 		// 해당 블록에서 처리
 		Block block = bm.GetBlock(myBlock.X, myBlock.Y, (int)eLayer.Normal);

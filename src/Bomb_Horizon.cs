@@ -113,7 +113,7 @@ public class Bomb_Horizon : Bomb_Base {
 
 	public override void AddBombRange()
 	{
-		BlockManager bm = FindObjectOfType<BlockManager>() as BlockManager;
+		BlockManager bm = FindObjectOfType<BlockManager>();
 		// The covered rows run from Y - range.y/2 to Y + range.y/2 inclusive, across the full
 		// board width. These rows are not clamped here.
 		int dirY = ((int)_range.y / 2);
@@ -156,7 +156,7 @@ public class Bomb_Horizon : Bomb_Base {
 	{
 		List<Vector2> showPosLIST = new List<Vector2>();
 
-		BlockManager bm  = FindObjectOfType<BlockManager>() as BlockManager;
+		BlockManager bm  = FindObjectOfType<BlockManager>();
 		// The preview takes its half-width from range.x, while firing uses range.y, so the two can
 		// differ after an upgrade.
 		int rangeX = (int)range.x / 2;

@@ -126,7 +126,7 @@ public class Bomb_Rainbow : Bomb_Base
 	protected void ChangeBlock(object obj)
 	{
 		_laserCount--;
-		BlockManager bm = FindObjectOfType<BlockManager>() as BlockManager;
+		BlockManager bm = FindObjectOfType<BlockManager>();
 
 		Block targetBlock = obj as Block;
 		Vector3 blockPos = new Vector3(targetBlock.X, targetBlock.Y, 0.0f);
@@ -597,7 +597,7 @@ public class Bomb_Rainbow : Bomb_Base
 	// 수레에 의한 처라 되도록...
 	protected void CreateBlockWagonMode(object obj)
 	{
-		BlockManager bm = FindObjectOfType<BlockManager>() as BlockManager;
+		BlockManager bm = FindObjectOfType<BlockManager>();
 		if(null != obj)
 		{
 			_laserCount--;
@@ -675,7 +675,7 @@ public class Bomb_Rainbow : Bomb_Base
 	{
 		List<Vector2> showPosLIST = new List<Vector2>();
 
-		BlockManager bm = FindObjectOfType<BlockManager>() as BlockManager;
+		BlockManager bm = FindObjectOfType<BlockManager>();
 		for(int y = 0; y < bm._heightCount; ++y)
 		{
 			for(int x = 0; x < bm._widthCount; ++x)

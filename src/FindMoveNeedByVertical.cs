@@ -44,7 +44,7 @@ public class FindMoveNeedByVertical
                 // Releasing with the block itself clears its current cell, as Swap does when it
                 // clears cells, before the move starts.
                 blockMgr.SetBlock(block.X, block.Y, block, block.Layer, true);
-                blockMoveMgr.Move(block, posList, (block as MonoBehaviour).gameObject, "MoveEndEvent");
+                blockMoveMgr.Move(block, posList, block.gameObject, "MoveEndEvent");
                 // The last path point is in world units; dividing by _blockSize gives the cell.
                 // Example: size 80 and point (160, 240) give cell (2, 3).
                 blockMgr.SetBlock((int)posList[endIndex].x / blockMgr._blockSize,

@@ -477,6 +477,6 @@ public class Help
 		}
 
 		
-		return (T)null;
+		return null;
 	}
 }

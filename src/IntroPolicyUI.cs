@@ -12,7 +12,7 @@ public class IntroPolicyUI : BasePopup {
 
 	public void OnOK()
 	{
-		IntroPolicy intro = (IntroPolicy)FindObjectOfType<IntroPolicy>();
+		IntroPolicy intro = FindObjectOfType<IntroPolicy>();
 		// Assumes an IntroPolicy is in the scene; this UI is loaded as its child.
 		intro.Next();
 		Destroy(gameObject);

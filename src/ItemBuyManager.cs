@@ -140,12 +140,12 @@ public class ItemBuyManager
 					return;
 				}
 	
-				BuyInappResult((object)productID);
+				BuyInappResult(productID);
 			});
 		}
 		else
 		{
-			BuyInappResult((object)productID);
+			BuyInappResult(productID);
 		}
 	}
 

@@ -96,9 +96,7 @@ public class Popup_AdventurerMain : BasePopup
 	
 	protected UIExploreAdventurer GetEmptyExploreAdventurer(int pos)
 	{
-		UIExploreAdventurer uiAdventurer = _exploreAdventurers[pos];
-		
-		return uiAdventurer as UIExploreAdventurer;
+		return _exploreAdventurers[pos];
 	}
 
     public void OpenAdventurerShop()

@@ -51,14 +51,14 @@ public class RenviliaLog : MonoSingleton<RenviliaLog> {
 	/// </summary>
 	protected void AddHistoryLog( string action , string id , string lValue , string rValue ){
 		if( !_logHistory.ContainsKey(action) ) _logHistory.Add( action , new LogAction() );
-		((LogAction)_logHistory[action]).Add( id , lValue , rValue  );
+		_logHistory[action].Add( id , lValue , rValue  );
 	}
 	
 	protected void WriteLog( string log ){
 		MD5 md5 = MD5.Create();
 		// The first 8 bytes of the MD5 of the UTF-16 text become the line's hash; the newline is
 		// excluded, and GetLog hashes without it too.
-		long hash = (long)BitConverter.ToInt64( md5.ComputeHash( Encoding.Unicode.GetBytes(log) ) , 0 );
+		long hash = BitConverter.ToInt64( md5.ComputeHash( Encoding.Unicode.GetBytes(log) ) , 0 );
 		string file = GetPath(logFileName);
 		// The line is appended before its hash, so a failure between the two writes leaves the two
 		// files out of step until DeleteLog.
@@ -89,7 +89,7 @@ public class RenviliaLog : MonoSingleton<RenviliaLog> {
 				for( int i=0 ; i<sarr.Length ; i++ ){
 					string s = sarr[i];
 					if( !string.IsNullOrEmpty( s ) ){
-						long hash = (long)BitConverter.ToInt64( md5.ComputeHash( Encoding.Unicode.GetBytes(s) ) , 0 );
+						long hash = BitConverter.ToInt64( md5.ComputeHash( Encoding.Unicode.GetBytes(s) ) , 0 );
 						// A mismatched line gets "/!" appended to its comment field.
 						bool edited = hash != harr[i];
 						// Each line needs at least three ';' fields (ticks, action, comment);

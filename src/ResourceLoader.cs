@@ -261,7 +261,7 @@ public class ResourceLoader : Singleton<ResourceLoader>
 				// 모든 에셋을 프리로딩 한다.
 				if(_isPreloadingAllAssets)
 				{
-					string[] assetNames = assetBundleInfo._assetBundle.GetAllAssetNames() as string[];
+					string[] assetNames = assetBundleInfo._assetBundle.GetAllAssetNames();
 					int count = 0;
 					int max = assetNames.Length;
 

@@ -79,7 +79,7 @@ public class UseItemInStageUI : MonoBehaviour
 
             buyItem.buyCallBack = new Popup_BuyItem.BuyCallBack(BuyPowerUpItem);
 
-            _opendBuyItemPopup = buyItem as BasePopup;
+            _opendBuyItemPopup = buyItem;
 
         }
 
