@@ -5,11 +5,11 @@ public class BlockSwap
 	public static bool Swap(Block A, Block B)
 	{
 		// An index-2005 tile on either side handles the swap itself, and A is checked first.
-		if (A.Index == 2005)
+		if (A.Index == (int)eBombType.Rainbow)
         {
             return A.SwapEvent(B);
         }
-        if (B.Index == 2005)
+        if (B.Index == (int)eBombType.Rainbow)
         {
             return B.SwapEvent(A);
         }

@@ -35,30 +35,30 @@ public class Bomb_Vertical : Bomb_Base
         {
             return false;
         }
-        if (2001 == otherBlock.Index || 2002 == otherBlock.Index || 2004 == otherBlock.Index)
+        if ((int)eBombType.Rocket_H == otherBlock.Index || (int)eBombType.Rocket_V == otherBlock.Index || (int)eBombType.Rocket_X == otherBlock.Index)
         {
             otherBlock.HP = 0;
             otherBlock.BlockDestroy();
         }
         switch (otherBlock.Index)
         {
-            case 2001:
-            case 2002:
+            case (int)eBombType.Rocket_H:
+            case (int)eBombType.Rocket_V:
                 {
                     int x = myBlock.X;
                     int y = myBlock.Y;
                     myBlock.HP = 0;
                     myBlock.BlockDestroy();
 
-                    // The replacement keeps this bomb's first block number and adds 2004, so a
-                    // line bomb swapped with a line bomb becomes a 2004 block in place.
-                    Block newBlock = InstanceAvatar.Get<BlockManager>().CreateBlock(x, y, new int[] { int.Parse(myBlock.FirstBlock), 2003 });
+                    // The replacement keeps this bomb's first block number and adds Rocket_C, so
+                    // two line rockets become one cross rocket in place.
+                    Block newBlock = InstanceAvatar.Get<BlockManager>().CreateBlock(x, y, new int[] { int.Parse(myBlock.FirstBlock), (int)eBombType.Rocket_C });
                     newBlock.addState(Block.eState.IGNORE);
                     EventCountManager.Instance.instanceBomb(newBlock);
                 }
                 break;
 
-            case 2004:
+            case (int)eBombType.Rocket_X:
                 {
                     // Width 3 gives 3 / 2 = 1 extra column each side, so three columns fire.
                     _range.x = 3;

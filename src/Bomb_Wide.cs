@@ -40,14 +40,14 @@ public class Bomb_Wide : Bomb_Base
         {
             return false;
         }
-        if (2001 == otherBlock.Index || 2002 == otherBlock.Index || 2004 == otherBlock.Index)
+        if ((int)eBombType.Rocket_H == otherBlock.Index || (int)eBombType.Rocket_V == otherBlock.Index || (int)eBombType.Rocket_X == otherBlock.Index)
         {
             otherBlock.HP = 0;
             otherBlock.BlockDestroy();
         }
         switch (otherBlock.Index)
         {
-            case 2004:
+            case (int)eBombType.Rocket_X:
                 // wide 폭발 5x5 x 1회
                 _bombCount = 0;
                 _range = new Vector3(5f, 5f, 0);
@@ -55,7 +55,7 @@ public class Bomb_Wide : Bomb_Base
                 EventCountManager.Instance.instanceBomb(myBlock);
                 break;
 
-            case 2001:
+            case (int)eBombType.Rocket_H:
                 {
                     int x = myBlock.X;
                     int y = myBlock.Y;
@@ -76,7 +76,7 @@ public class Bomb_Wide : Bomb_Base
                 }
                 break;
 
-            case 2002:
+            case (int)eBombType.Rocket_V:
                 {
                     int x = myBlock.X;
                     int y = myBlock.Y;
