@@ -137,8 +137,7 @@ public class BlockComponent_MonsterMole : BlockComponent_Monster
                     nearPath = pathList[0];
                 }
             }
-            // The chosen step leaves the kept path once the search is over (in the loop it emptied a
-            // one-step path, so the next column's path replaced the nearest one).
+            // The chosen step leaves the kept path once the search is over.
             if (null != nearPath && pathList[0] == nearPath)
                 pathList.RemoveAt(0);
         }
