@@ -257,9 +257,9 @@ public class FindEvenManager : MonoBehaviour
 
 
                 // 이건 루프 다 돌렸는데, 승리하면 넣는거고,
-                foreach (FindResult fr in removeResults)
+                if (null != result)
                 {
-                    if (null != result)
+                    foreach (FindResult fr in removeResults)
                     {
                         findResults.Remove(fr);
                     }

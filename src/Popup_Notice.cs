@@ -9,7 +9,7 @@ public class Popup_Notice : BasePopup
     public string _strLocalDir = "../Patch/Notice/";
     public string _strServerDir = "Notice/";
     public UITexture _uiTexture;
-    private int _pendingLoads = 0;
+    protected int _pendingLoads = 0;
 
     public override void OnWindow()
     {
@@ -72,9 +72,6 @@ public class Popup_Notice : BasePopup
 
                 www.Dispose();
                 www = null;
-
-                // The popup is shown once every download has finished, whether or not it
-                // succeeded.
             }
         }
         catch (System.Exception e)
@@ -82,6 +79,7 @@ public class Popup_Notice : BasePopup
             RenviliaLog.Log(e);
         }
 
+        // The popup is shown once every download has finished, whether or not it succeeded.
         if (_pendingLoads == 0)
         {
             MonoSingleton<WindowManager>.Instance.ReleaseDisableEsc(this);
