@@ -39,6 +39,12 @@ public class BlockComponent_SlotLink : BlockComponent
         InstanceAvatar.Get<SlotManager>().Add = myBlock;
     }
 
+    public override void OnDeath()
+    {
+        InstanceAvatar.Get<SlotManager>().Remove = myBlock;
+        base.OnDeath();
+    }
+
     // 링크 포인트 비었으면 링크 시킨다
     public void OnUpdate()
     {

@@ -76,8 +76,7 @@ public class FacebookLoginStep
     }
     /// <summary>
     /// Reports success only after both the login and the profile fetch succeed. If the profile
-    /// fetch fails, the user is logged out and callback is never invoked, so callers waiting on it
-    /// do not hear back.
+    /// fetch fails, the user is logged out and callback reports false.
     /// </summary>
     protected static void Login(long indicatorHash, Static.callBack callback)
     {                
@@ -91,6 +90,7 @@ public class FacebookLoginStep
                     if (result == false)
                     {
                         MCFacebook.Instance.LogOut();
+                        callback(false);
                     }
                     else
                     {

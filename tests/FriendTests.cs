@@ -23,6 +23,7 @@ public class FriendTests : IDisposable
 	public void Dispose()
 	{
 		FacebookSdk.CancelLogIn = false;
+		FacebookSdk.FailProfile = false;
 		DeleteDir(_data);
 	}
 
@@ -72,13 +73,23 @@ public class FriendTests : IDisposable
 	}
 
 	[Fact]
-	public void ClosingTheLoginDialogOpensNothing()
+	public void ClosingTheLoginDialogOrAFailedProfileOpensNothing()
 	{
 		Start();
 		ToLobby();
 		FacebookSdk.CancelLogIn = true;
 		Click("Friends");
 		Click("UI Root/PopupPosition/MessageBox(Clone)/OK");
+		Assert.False(MonoSingleton<MCFacebook>.Instance.IsAuthentication);
+		Assert.Null(MonoSingleton<MCFacebook>.Instance.reserveCallBack);
+		Assert.Null(Find(Lobby + "Popup_FriendList"));
+
+		// FacebookLoginStep.cs:91 logged out without an answer: the waiting indicator stayed up
+		FacebookSdk.CancelLogIn = false;
+		FacebookSdk.FailProfile = true;
+		Click("Friends");
+		Click("UI Root/PopupPosition/MessageBox(Clone)/OK");
+		Assert.False(Popup_Process_Indicator.Instance.gameObject.activeSelf);
 		Assert.False(MonoSingleton<MCFacebook>.Instance.IsAuthentication);
 		Assert.Null(MonoSingleton<MCFacebook>.Instance.reserveCallBack);
 		Assert.Null(Find(Lobby + "Popup_FriendList"));

@@ -61,10 +61,13 @@ namespace Facebook
 			if (_sessionFile != null && File.Exists(_sessionFile)) File.Delete(_sessionFile);
 		}
 
-		// The signed-in account's profile; null when not signed in.
+		// The profile request fails (only a test sets it).
+		public static bool FailProfile;
+
+		// The signed-in account's profile; null when not signed in or when the request fails.
 		public static void GetProfile(Action<FacebookUser> done)
 		{
-			done(IsLoggedIn ? TestAccount : null);
+			done(IsLoggedIn && !FailProfile ? TestAccount : null);
 		}
 
 		// One page of app friends (offset, at most limit); null when not signed in.
